@@ -127,6 +127,12 @@ public class Ranking_ItemManager : UnityEngine.EventSystems.UIBehaviour, IInfini
 		SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog( TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.RETURN_SELECT), gameObject, "ReturnTitle" );
 	}
 
+	// エディットモードへ戻る
+	void ReturnTitle()
+	{
+		SingletonCustom<SceneManager>.Instance.NextScene(SceneManager.SCENE_TYPE.EDIT_MODE, LoadingManager.FADE_TYPE.OUT);
+	}
+
 	public void OnPostSetupItems()
 	{
 		if(!mInitFlg)

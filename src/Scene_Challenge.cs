@@ -487,9 +487,9 @@ public partial class Scene_Challenge : StateBaseClass
     }
 
     /// <summary>
-    /// セレクト画面に戻る
+    /// ランキングの送信をやり直す
     /// </summary>
-    private void Return()
+    private void RestartSendRank()
     {
         StartCoroutine(_RestartSendRank());
     }
@@ -503,6 +503,7 @@ public partial class Scene_Challenge : StateBaseClass
         {
             yield return null;
         }
+        UserEnterCallBack(StageEditDataManager.GetUserName(), StageEditDataManager.GetNationalFlag());
     }
 
     /// <summary>

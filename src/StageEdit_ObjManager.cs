@@ -117,6 +117,6 @@ public class StageEdit_ObjManager : MonoBehaviour
 		}
 	}
 
-	public void SetRotNo(int _no, int _rotNo) { }
+	public void SetRotNo(int _no, int _rotNo) { mRotNo[_no] = _rotNo; }
 	public int GetRotNo(int _no) { return mRotNo[_no]; }
 }

@@ -92,7 +92,7 @@ public class StageEdit_Stage : MonoBehaviour
     /// </summary>
     static bool mStageEditFlg = false;
 
-    static StageEditDataManager.EditStageData mEditStageData = null;
+    static StageEditDataManager.EditStageData mEditStageData;
 
     int mRotationNum = 0;
 
@@ -306,7 +306,7 @@ public class StageEdit_Stage : MonoBehaviour
                                 mStageObjTemp.Destroy(true);
                             }
                             // ボール数超過
-                            else if (mStageObjTemp.GetObjType() == (int)GridManager.OBJ_TYPE.BALL
+                            else if (mStageObjTemp.GetObjType() == (int)StageEdit_Obj.OBJ_TYPE.BALL
                                 && IsAlreadyBallPlacement())
                             {
                                 // 生成破棄
@@ -461,7 +461,7 @@ public class StageEdit_Stage : MonoBehaviour
     public void ObjCreate(int _h, int _v, int _no, int _scaling, int _rot, int _colorNo, int _stageVersion)
     {
         // Object numbers at or above OBJ_TYPE.MAX are skipped, so nothing is created for them.
-        if (_no < (int)GridManager.OBJ_TYPE.MAX)
+        if (_no < (int)StageEdit_Obj.OBJ_TYPE.MAX)
         {
             // グリッドデータ
             mGridData.horizontalNo = _h;
@@ -523,7 +523,7 @@ public class StageEdit_Stage : MonoBehaviour
         }
 
         // Starting a button drag for a ball is ignored while a ball is already on the board.
-        if (!(mSelectButtonNo == (int)GridManager.OBJ_TYPE.BALL && IsAlreadyBallPlacement()))
+        if (!(mSelectButtonNo == (int)StageEdit_Obj.OBJ_TYPE.BALL && IsAlreadyBallPlacement()))
         {
             mSelectType = SELECT_TYPE.SLIDE;
             // ボタンドラッグ開始時にオブジェクト生成
@@ -1274,11 +1274,11 @@ public class StageEdit_Stage : MonoBehaviour
 
         for (int i = 0; i < mStageObjList.Count; i++)
         {
-            if (mStageObjList[i].GetObjType() == (int)GridManager.OBJ_TYPE.BALL)
+            if (mStageObjList[i].GetObjType() == (int)StageEdit_Obj.OBJ_TYPE.BALL)
             {
                 isBall = true;
             }
-            if (mStageObjList[i].GetObjType() == (int)GridManager.OBJ_TYPE.SWITCH)
+            if (mStageObjList[i].GetObjType() == (int)StageEdit_Obj.OBJ_TYPE.SWITCH)
             {
                 isSwitch = true;
             }
@@ -1304,7 +1304,7 @@ public class StageEdit_Stage : MonoBehaviour
         // Returns as soon as a second ball is found.
         for (int i = 0; i < mStageObjList.Count; i++)
         {
-            if (mStageObjList[i].GetObjType() == (int)GridManager.OBJ_TYPE.BALL)
+            if (mStageObjList[i].GetObjType() == (int)StageEdit_Obj.OBJ_TYPE.BALL)
             {
                 if(isBall)
                 {
@@ -1323,7 +1323,7 @@ public class StageEdit_Stage : MonoBehaviour
     {
         for (int i = 0; i < mStageObjList.Count; i++)
         {
-            if (mStageObjList[i].GetObjType() == (int)GridManager.OBJ_TYPE.BALL)
+            if (mStageObjList[i].GetObjType() == (int)StageEdit_Obj.OBJ_TYPE.BALL)
             {
                 return true;
             }

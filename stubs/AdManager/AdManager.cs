@@ -1,0 +1,55 @@
+// 広告サービス (バナー・インタースティシャル・動画広告の SDK をまとめたもの) の代役。
+// 広告は出さず、出した物を Shown に記録する。動画はすぐに見終わったことにして終了時の処理を呼ぶ。
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AdManager : MonoBehaviour
+{
+	public enum BANNER_POS { BOTTOM }
+	public enum MOVIE_AD_TYPE { LOAD }
+
+	// 広告が使えるか (バナーの分だけ画面の物をずらすのに使われる)
+	public static bool IsAvailablAdFlg = true;
+
+	// 出した広告の記録 ("Banner BOTTOM", "BannerHide BOTTOM", "Interstitial LOAD", "Video")
+	public List<string> Shown = new List<string>();
+	// 動画広告の用意ができているか
+	public bool VideoReady = true;
+
+	static AdManager sInstance;
+	public static AdManager Instance
+	{
+		get {
+			if(sInstance == null) {
+				GameObject go = new GameObject("AdManager");
+				DontDestroyOnLoad(go);
+				sInstance = go.AddComponent<AdManager>();
+			}
+			return sInstance;
+		}
+	}
+
+	public void ShowBanner(BANNER_POS pos, bool show = true)
+	{
+		Shown.Add((show ? "Banner " : "BannerHide ") + pos);
+	}
+
+	public void ShowInterstitial(MOVIE_AD_TYPE type)
+	{
+		Shown.Add("Interstitial " + type);
+		Debug.Log("[広告] インタースティシャル " + type);
+	}
+
+	public bool IsCanPlayVideoAd(bool check = false)
+	{
+		return VideoReady;
+	}
+
+	public void PlayVideoAd(Action finished, bool reward)
+	{
+		Shown.Add("Video");
+		Debug.Log("[広告] 動画広告");
+		finished();
+	}
+}
