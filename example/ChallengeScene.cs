@@ -1,11 +1,9 @@
-// "Scene_Challenge": the play scene, built as its scene file would be. The command "challenge N"
-// does what the challenge select screen (not in src/) does: it picks built-in stage N and goes there.
-using System;
+// "Scene_Challenge": the play scene, built as its scene file would be.
 using UnityEngine;
 
 public static class ChallengeScene
 {
-	// マスの大きさ、左上のマス (0,0) の中心。マス (h,v) は x = GRID_LEFT + 56h, y = GRID_TOP - 56v
+	// 左上のマス (0,0) の中心。マス (h,v) は x = GRID_LEFT + 56h, y = GRID_TOP - 56v
 	public const float GRID_LEFT = 68.0f;
 	public const float GRID_TOP = 852.0f;
 
@@ -93,6 +91,7 @@ public static class ChallengeScene
 		var effects = new HeartHealEffect[heartObjs.Length];
 		for(int i = 0; i < heartObjs.Length; ++i) {
 			heartObjs[i] = Child(hearts, "Heart" + i, -120 + 60 * i, 0);
+			heartObjs[i].AddComponent<tk2dSprite>().spriteNames.Add("heart");
 			effects[i] = HealEffect(hearts, i);
 		}
 		Program.Set(heartList, "mHeart", heartObjs);
@@ -106,13 +105,15 @@ public static class ChallengeScene
 		var challengeShot = Button(sceneObj, "ChallengeScreenShotButton", 500, 1080);
 		challengeShot.SetActive(false);
 		Program.Set(scene, "mChallengeScreenShotButton", challengeShot.GetComponent<tk2dButton>());
-		var retry = Button(sceneObj, "RetryButton", 480, 80);
-		var upload = Button(sceneObj, "UploadButton", 480, 80);
-		var giveUp = Button(sceneObj, "GiveUpButton", 480, 80);
+		// 下のボタン (テストプレイではギブアップが戻るの反対側に移る)
+		var bottom = Child(sceneObj, "BottomButtons", 320, 80);
+		var retry = Button(bottom, "RetryButton", 160, 0);
+		var upload = Button(bottom, "UploadButton", 160, 0);
+		var giveUp = Button(bottom, "GiveUpButton", 160, 0);
 		Program.Set(scene, "mRetryButton", retry);
 		Program.Set(scene, "mUploadButton", upload);
 		Program.Set(scene, "mGiveUpButton", giveUp);
-		Program.Set(scene, "mReturnButton", Button(sceneObj, "ReturnButton", 160, 80));
+		Program.Set(scene, "mReturnButton", Button(bottom, "ReturnButton", -160, 0));
 		retry.SetActive(false);
 		upload.SetActive(false);
 		giveUp.SetActive(false);
@@ -130,7 +131,9 @@ public static class ChallengeScene
 		Program.Set(scene, "mMyListController", myList);
 
 		// タッチスタート: 文字とステージ全体のタッチ範囲
-		Program.Set(scene, "mTouchStart", Text(sceneObj, "TouchStart", 320, 568, "TOUCH START"));
+		var touchStart = Text(Child(sceneObj, "TouchStartAnchor", 320, 568), "TouchStart", 0, 0, "TOUCH START");
+		touchStart.gameObject.SetActive(false);
+		Program.Set(scene, "mTouchStart", touchStart);
 		var touchArea = Child(sceneObj, "TouchStartArea", 320, 568);
 		touchArea.AddComponent<BoxCollider2D>().size = new Vector2(640, 640);
 		Program.Set(scene, "mTouchStartArea", touchArea);
@@ -159,14 +162,10 @@ public static class ChallengeScene
 		Program.Set(scene, "mRankingEntryManager", UnityEngine.Object.FindObjectOfType<RankingEntryManager>());
 	}
 
-	// 選択画面の代わり: 内蔵ステージ N を選んで遊ぶ
+	// sleep S: 実時間を S 秒待つ (プレイのタイムは実時間のストップウォッチで測る)
 	public static void RegisterCommands()
 	{
-		Program.Commands["challenge"] = args => {
-			Scene_Challenge.SetSelectChallengeNo(int.Parse(args[1]));
-			StageEditDataManager.SetEditModeType(StageEditDataManager.EDHIT_MODE.NONE);
-			SingletonCustom<SceneManager>.Instance.NextScene(SceneManager.SCENE_TYPE.CHALLENGE, LoadingManager.FADE_TYPE.OUT, false);
-		};
+		Program.Commands["sleep"] = _w => System.Threading.Thread.Sleep((int)(float.Parse(_w[1], System.Globalization.CultureInfo.InvariantCulture) * 1000));
 	}
 
 	static GameObject Child(GameObject _parent, string _name, float _x, float _y)

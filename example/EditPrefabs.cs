@@ -41,19 +41,15 @@ public static class EditPrefabs
 		new[] { "move_line_up" },               // MOVE_LINE_UP
 	};
 
-	static StageEdit_ObjList sList;
-
-	// プレハブリスト (一度作ったものを使い回す、エンジンのリセット後は作り直す)
+	// プレハブリスト (シーンを組み立てるたびに作る)
 	public static StageEdit_ObjList Build()
 	{
-		if(sList != null)
-			return sList;
 		var prefabs = new StageEdit_Obj[(int)StageEdit_Obj.OBJ_TYPE.MAX];
 		for(int i = 0; i < prefabs.Length; ++i)
 			prefabs[i] = BuildObj((StageEdit_Obj.OBJ_TYPE)i);
-		sList = EngineHost.NewPrefab("EditObjList").AddComponent<StageEdit_ObjList>();
-		Program.Set(sList, "mEditStageObjList", prefabs);
-		return sList;
+		var list = EngineHost.NewPrefab("EditObjList").AddComponent<StageEdit_ObjList>();
+		Program.Set(list, "mEditStageObjList", prefabs);
+		return list;
 	}
 
 	static StageEdit_Obj BuildObj(StageEdit_Obj.OBJ_TYPE _type)

@@ -44,9 +44,10 @@ public static class RankingScene
 		var myRank = Row(myRow);
 
 		// ランキングリスト: ScrollRect の下の内容に InfiniteScroll と Ranking_ItemManager
-		var view = Ui("RankingScroll", scene.transform, 0, -40, 600, ITEM_SCALE * 8);
+		var view = Ui("RankingScroll", scene.transform, 0, -40, 600, ITEM_SCALE * 6);
 		var scrollRect = view.AddComponent<ScrollRect>();
 		var list = Ui("RankingList", view.transform, 0, 0, 600, 0);
+		scrollRect.content = list.GetComponent<RectTransform>();
 		var scroll = list.AddComponent<InfiniteScroll>();
 		// 受信するまで止めておく (受信した時に Ranking_ItemManager が有効にする)
 		scroll.enabled = false;
@@ -82,7 +83,8 @@ public static class RankingScene
 	{
 		var obj = new GameObject(_name);
 		var rect = obj.AddComponent<RectTransform>();
-		rect.SetParent(_parent, false);
+		if(_parent != null)
+			rect.SetParent(_parent, false);
 		rect.anchoredPosition = new Vector2(_x, _y);
 		rect.sizeDelta = new Vector2(_w, _h);
 		return obj;

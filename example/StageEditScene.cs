@@ -1,12 +1,13 @@
 // "Scene_StageEdit": the stage editor, built as its scene file would be.
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class StageEditScene
 {
 	// マス (h, v) の中心は (GRID_X + 56h, GRID_Y - 56v)
-	public const float GRID_X = 100.0f;
-	public const float GRID_Y = 1000.0f;
+	public const float GRID_X = 70.0f;
+	public const float GRID_Y = 900.0f;
 	public const int COLOR_NUM = 12;
 
 	public static void Build()
@@ -18,6 +19,7 @@ public static class StageEditScene
 
 		// 背景パネル (グリッドの後ろ)
 		var back = Sprite("BackGround", null, GRID_X + 252, GRID_Y - 252, 10, "edit_back");
+		back.GetComponent<tk2dSprite>().color = StageEditDataManager.BACK_COLOR[0];
 		Program.Set(stage, "mBackGround", back.AddComponent<tk2dSpriteController>());
 
 		// グリッドのアンカー (マス (0,0) の中心)
@@ -36,22 +38,22 @@ public static class StageEditScene
 		var objManager = palette.AddComponent<StageEdit_ObjManager>();
 		var buttons = new StageEdit_ObjButton[(int)StageEdit_Obj.OBJ_TYPE.MAX];
 		for(int i = 0; i < buttons.Length; ++i)
-			buttons[i] = Button(string.Format("ObjButton{0:00}", i), palette.transform, 90 + 60 * (i % 10), 400 - 70 * (i / 10), 56).AddComponent<StageEdit_ObjButton>();
+			buttons[i] = Button(string.Format("ObjButton{0:00}", i), palette.transform, 50 + 60 * (i % 10), 300 - 60 * (i / 10), 56).AddComponent<StageEdit_ObjButton>();
 		Program.Set(objManager, "mStage", stage);
 		Program.Set(objManager, "mObjButton", buttons);
-		Program.Set(objManager, "mSelectFrame", Sprite("ObjSelectFrame", palette.transform, 90, 400, -5, "button_frame"));
+		Program.Set(objManager, "mSelectFrame", Sprite("ObjSelectFrame", palette.transform, 50, 300, -5, "button_frame"));
 
 		// 背景色ボタン (横スクロールする帯)
 		var scroll = new GameObject("ColorScroll");
-		scroll.transform.position = new Vector3(0, 230, 0);
+		scroll.transform.position = new Vector3(0, 150, 0);
 		var strip = scroll.AddComponent<BoxCollider>();
-		strip.size = new Vector3(720, 80, 1);
-		strip.center = new Vector3(360, 0, 0);
+		strip.size = new Vector3(640, 80, 1);
+		strip.center = new Vector3(320, 0, 0);
 		var scrollManager = scroll.AddComponent<ScrollManager>();
 		var content = new GameObject("ColorContent");
 		content.transform.SetParent(scroll.transform, false);
 		Program.Set(scrollManager, "mContent", content.transform);
-		Program.Set(scrollManager, "mMinX", 720.0f - (120 + 80 * (COLOR_NUM - 1)));
+		Program.Set(scrollManager, "mMinX", 640.0f - (120 + 80 * (COLOR_NUM - 1)));
 		Program.Set(scrollManager, "mMaxX", 0.0f);
 		Program.Set(stage, "mColorButtonScroll", scrollManager);
 		var colors = new StageEdit_BackColor[COLOR_NUM];
@@ -64,19 +66,19 @@ public static class StageEditScene
 		Program.Set(stage, "mBackGroundColor", colors);
 
 		// 編集ボタン (削除モードの間はボタンフレームが出る)
-		Button("RotateButton", null, 160, 1150, 80);
-		Button("ExpandButton", null, 280, 1150, 80);
-		Button("ReduceButton", null, 400, 1150, 80);
-		Program.Set(stage, "mDeleteButton", Button("DeleteButton", null, 540, 1150, 80));
-		var buttonFrame = Sprite("ButtonFrame", null, 540, 1150, -5, "button_frame");
+		Button("RotateButton", null, 140, 1000, 80);
+		Button("ExpandButton", null, 260, 1000, 80);
+		Button("ReduceButton", null, 380, 1000, 80);
+		Program.Set(stage, "mDeleteButton", Button("DeleteButton", null, 500, 1000, 80));
+		var buttonFrame = Sprite("ButtonFrame", null, 500, 1000, -5, "button_frame");
 		buttonFrame.SetActive(false);
 		Program.Set(stage, "mButtonFrame", buttonFrame);
 
 		// シーン (もどる、テストプレイ)
 		var scene = new GameObject("Scene_StageEdit").AddComponent<Scene_StageEdit>();
 		Program.Set(scene, "mEditStage", stage);
-		Button("ReturnButton", null, 60, 1230, 80);
-		Button("TestPlayButton", null, 640, 1230, 80);
+		Button("ReturnButton", null, 50, 1080, 80);
+		Button("TestPlayButton", null, 590, 1080, 80);
 	}
 
 	// タッチ判定付きのボタン
@@ -122,9 +124,9 @@ public static class StageEditScene
 		var stage = Object.FindObjectOfType<StageEdit_Stage>();
 		if(stage != null) {
 			EngineHost.Out.WriteLine("editing: " + stage.GetEditStageData());
-			var objs = EngineHost.FindAny("GridAnchor").GetComponentsInChildren<StageEdit_Obj>();
+			var objs = (System.Collections.Generic.List<StageEdit_Obj>)typeof(StageEdit_Stage).GetField("mStageObjList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(stage);
 			EngineHost.Out.WriteLine("colours: back " + Rgb(EngineHost.FindAny("BackGround").GetComponent<tk2dSprite>().color)
-				+ string.Concat(objs.Select(o => " | " + (StageEdit_Obj.OBJ_TYPE)o.GetObjType() + " " + string.Join(" ", o.GetComponentsInChildren<tk2dSprite>().Select(s => s.GetTextureName() + Rgb(s.color))))));
+				+ string.Concat(objs.Select(o => " | " + (StageEdit_Obj.OBJ_TYPE)o.GetObjType() + " frame" + Rgb(o.GetHitCheck().GetComponent<tk2dSlicedSprite>().color) + " " + string.Join(" ", o.GetComponentsInChildren<tk2dSprite>().Select(s => s.GetTextureName() + Rgb(s.color))))));
 		}
 		EngineHost.Out.WriteLine("backup " + no + ": " + StageEditDataManager.GetEditStageDataBackUp(no) + (StageEditDataManager.IsSameUploadStage(no) ? " (uploaded)" : ""));
 		EngineHost.Out.WriteLine("test play: " + StageEditDataManager.GetEditStageData() + " name " + StageEditDataManager.GetEditStageName() + " mode " + StageEditDataManager.GetEditModeType());

@@ -34,11 +34,12 @@ public class Challenge_StageManager : SingletonCustom<Challenge_StageManager>
 		{
 			if (_data.objData[i].objNo == (int)StageEdit_Obj.OBJ_TYPE.BALL)
 			{
-				//ボールはシーンのものを置く
+				//ボールはシーンのものを置いて出す
 				CalcManager.mCalcVector3 = mObjectAnchor.transform.position;
 				CalcManager.mCalcVector3.x += StageEdit_Stage.GRID_SIZE.x * _data.objData[i].h;
 				CalcManager.mCalcVector3.y -= StageEdit_Stage.GRID_SIZE.y * _data.objData[i].v;
 				mBall.transform.position = CalcManager.mCalcVector3;
+				mBall.gameObject.SetActive(true);
 				continue;
 			}
 			//ブロックの色は背景色に合わせる

@@ -32,7 +32,7 @@ public class SceneManager : SingletonCustom<SceneManager>
 		"Scene_BallRelease",
 	};
 
-	public const float FADE_TIME = 0.3f;		// フェードアウト・フェードインの時間
+	public const float FADE_TIME = 0.3f;		// フェードアウトの時間
 	public const float LOADING_TIME = 0.5f;		// ロード画面を出しておく時間
 
 	private SCENE_TYPE mNowScene = SCENE_TYPE.MAX;		// 今のシーン
@@ -46,13 +46,13 @@ public class SceneManager : SingletonCustom<SceneManager>
 	}
 
 	/// <summary>
-	/// 次のシーンへ (遷移要求中は受け付けない)
+	/// 次のシーンへ (遷移中は受け付けない)
 	/// _isLoadingSkip : ロード画面を出さない
 	/// _delay : 遷移を始めるまでの待ち時間
 	/// </summary>
 	public void NextScene(SCENE_TYPE _type, LoadingManager.FADE_TYPE _fadeType, bool _isLoadingSkip = false, float _delay = 0.0f)
 	{
-		if(mRequestScene != SCENE_TYPE.MAX)
+		if(mFadeFlg || mRequestScene != SCENE_TYPE.MAX)
 			return;
 
 		mRequestScene = _type;
@@ -75,18 +75,16 @@ public class SceneManager : SingletonCustom<SceneManager>
 		// 読み込む前に切り替えておく (新しいシーンの Awake/Start から見えるように)
 		mPrevScene = mNowScene;
 		mNowScene = _type;
-		mRequestScene = SCENE_TYPE.MAX;
-		Debug.Log("シーン遷移 : " + SCENE_NAME[(int)_type]);
 		Application.LoadLevel(SCENE_NAME[(int)_type]);
+		// 次のシーンの Start からは操作できるように遷移中を終える (読み込むまで次の要求は受けない)
+		mFadeFlg = false;
+		yield return null;
+		mRequestScene = SCENE_TYPE.MAX;
 
 		// ロード画面
 		yield return new WaitForSeconds(LOADING_TIME);
 		if(!_isLoadingSkip)
 			SingletonCustom<LoadingManager>.Instance.Close();
-
-		// フェードイン
-		yield return new WaitForSeconds(FADE_TIME);
-		mFadeFlg = false;
 	}
 
 	/// <summary>

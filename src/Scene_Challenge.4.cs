@@ -20,6 +20,7 @@ public partial class Scene_Challenge : StateBaseClass
     {
         if (!IsButtonActive()) return;
 
+        this.m_StopWatch.Stop();
         this.mPauseObject.gameObject.SetActive(true);
     }
 

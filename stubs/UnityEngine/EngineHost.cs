@@ -44,6 +44,8 @@ namespace UnityEngine
 			Input.Reset();
 			Time.Reset();
 			Random.InitState(0);
+			// ゲームのサーバーの代役も最初の状態へ
+			NiftyServer.Reset();
 		}
 
 		// 登録と検索 -----------------------------------------------------
@@ -444,7 +446,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					if (f.FieldType.IsSubclassOf(typeof(Events.UnityEventBase))) continue;
 					bool serialized = IsEngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
 					if (serialized) list.Add(f);
@@ -477,7 +479,7 @@ namespace UnityEngine
 				foreach (object e in (IList)v) l.Add(CopyValue(e, map));
 				return l;
 			}
-			if (t.IsClass && t != typeof(string) && t.IsSerializable)
+			if (t.IsClass && t != typeof(string) && t.IsDefined(typeof(SerializableAttribute), false))
 			{
 				object n = Activator.CreateInstance(t, true);
 				CopyFields(v, n, map);
