@@ -19,7 +19,10 @@ public static class MainScene
 	{
 		new GameObject("DebugManager").AddComponent<DebugManager>();
 		new GameObject("SceneManager").AddComponent<SceneManager>();
-		new GameObject("AudioManager").AddComponent<AudioManager>();
+		// 音はないので名前だけの音
+		AudioManager audio = new GameObject("AudioManager").AddComponent<AudioManager>();
+		Program.Set(audio, "mBgmClip", new[] { AudioClip.Create("bgm_menu"), AudioClip.Create("bgm_challenge_1"), AudioClip.Create("bgm_challenge_2") });
+		Program.Set(audio, "mSeClip", new[] { AudioClip.Create("se_button"), AudioClip.Create("se_switch"), AudioClip.Create("se_camera") });
 		new GameObject("TouchManager").AddComponent<TouchManager>();
 
 		// ロード画面 (表示されたときに LoadingObject が絵を選ぶ)

@@ -2,7 +2,6 @@ using UnityEngine;
 
 /// <summary>
 /// BGM と SE の再生管理
-/// (音は鳴らさず、再生状態だけを持つ)
 /// </summary>
 public class AudioManager : SingletonCustom<AudioManager>
 {
@@ -21,38 +20,61 @@ public class AudioManager : SingletonCustom<AudioManager>
 		BUTTON_CAMERA,	// カメラボタン
 	}
 
-	// 再生中の BGM
-	private bool[] mBgmPlayFlg = new bool[(int)BGM_INDEX.MAX_NUM];
+	// BGM と SE の音 (SE_INDEX・BGM_INDEX の順、シーンで設定)
+	[SerializeField]
+	private AudioClip[] mBgmClip;
+	[SerializeField]
+	private AudioClip[] mSeClip;
+
+	// 番号ごとの再生元
+	private AudioSource[] mBgmSource = new AudioSource[(int)BGM_INDEX.MAX_NUM];
+	private AudioSource[] mSeSource;
 
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
+
+		for(int i = 0; i < mBgmSource.Length; ++i) {
+			mBgmSource[i] = gameObject.AddComponent<AudioSource>();
+			mBgmSource[i].clip = mBgmClip[i];
+			mBgmSource[i].volume = Define.BGM_VOLUME;
+		}
+		mSeSource = new AudioSource[mSeClip.Length];
+		for(int i = 0; i < mSeSource.Length; ++i) {
+			mSeSource[i] = gameObject.AddComponent<AudioSource>();
+			mSeSource[i].clip = mSeClip[i];
+		}
 	}
 
 	// BGM 再生 (_fadeTime : フェードイン時間)
 	public void BgmPlay(BGM_INDEX _index, bool _loop = true, float _fadeTime = 0.0f)
 	{
-		mBgmPlayFlg[(int)_index] = true;
+		mBgmSource[(int)_index].loop = _loop;
+		mBgmSource[(int)_index].Play();
 		Debug.Log("BGM再生 : " + _index);
 	}
 
 	// BGM 停止 (MAX_NUM で全部)
 	public void BgmStop(BGM_INDEX _index)
 	{
-		for(int i = 0; i < mBgmPlayFlg.Length; ++i) {
+		for(int i = 0; i < mBgmSource.Length; ++i) {
 			if(_index == BGM_INDEX.MAX_NUM || i == (int)_index) {
-				mBgmPlayFlg[i] = false;
+				mBgmSource[i].Stop();
 			}
 		}
 	}
 
 	public bool IsBgmPlaying(BGM_INDEX _index)
 	{
-		return mBgmPlayFlg[(int)_index];
+		return mBgmSource[(int)_index].isPlaying;
 	}
 
-	// SE 再生 (音を出す先がないので何もしない)
+	// SE 再生
 	public void SePlay(SE_INDEX _index, bool _loop = false, float _delay = 0.0f, float _volume = 1.0f)
 	{
+		AudioSource source = mSeSource[(int)_index];
+		source.loop = _loop;
+		source.volume = _volume;
+		source.PlayDelayed(_delay);
 	}
 }
