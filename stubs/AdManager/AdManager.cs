@@ -14,8 +14,6 @@ public class AdManager : MonoBehaviour
 
 	// 出した広告の記録 ("Banner BOTTOM", "BannerHide BOTTOM", "Interstitial LOAD", "Video")
 	public List<string> Shown = new List<string>();
-	// 動画広告の用意ができているか
-	public bool VideoReady = true;
 
 	static AdManager sInstance;
 	public static AdManager Instance
@@ -43,7 +41,7 @@ public class AdManager : MonoBehaviour
 
 	public bool IsCanPlayVideoAd(bool check = false)
 	{
-		return VideoReady;
+		return true;
 	}
 
 	public void PlayVideoAd(Action finished, bool reward)

@@ -14,7 +14,7 @@ namespace UnityEngine
 	{
 		static List<GameObject> sObjects = new List<GameObject>();
 		static List<Coroutine> sCoroutines = new List<Coroutine>();
-		static List<KeyValuePair<Object, float>> sDestroyQueue = new List<KeyValuePair<Object, float>>();
+		static List<Object> sDestroyQueue = new List<Object>();
 		static int sBuildDepth;
 		static string sPendingScene;
 
@@ -126,7 +126,7 @@ namespace UnityEngine
 				b.mEnableCalled = false;
 				Call(b, "OnDisable");
 			}
-			sCoroutines.RemoveAll(co => co.mOwner.gameObject == go);
+			StopCoroutines(co => co.mOwner.gameObject == go);
 		}
 		internal static void ComponentAdded(Component c)
 		{
@@ -151,7 +151,7 @@ namespace UnityEngine
 		}
 		static object Call(Component c, string message, object arg = null)
 		{
-			MethodInfo m = Messages.Find(c.GetType(), message, true);
+			MethodInfo m = Messages.Find(c.GetType(), message);
 			return m == null ? null : Messages.Invoke(c, m, arg);
 		}
 
@@ -183,11 +183,9 @@ namespace UnityEngine
 			foreach (Behaviour b in list)
 				if (Eligible(b) && b.mStarted) Call(b, "LateUpdate");
 			RunCoroutines(true);
-			foreach (var d in sDestroyQueue.Where(d => d.Value <= Time.time).ToArray())
-			{
-				sDestroyQueue.Remove(d);
-				if (!d.Key.mDestroyed) DestroyNow(d.Key);
-			}
+			foreach (Object d in sDestroyQueue.ToArray())
+				if (!d.mDestroyed) DestroyNow(d);
+			sDestroyQueue.Clear();
 			if (sPendingScene != null)
 			{
 				string scene = sPendingScene;
@@ -204,7 +202,7 @@ namespace UnityEngine
 					foreach (Behaviour b in go.mComponents.OfType<Behaviour>().ToArray()) Call(b, "OnApplicationPause", pause);
 		}
 
-		/// <summary>The physics reports a contact between a and b: each is told of the other.</summary>
+		/// <summary>The physics reports a contact between a and b: each is told of the other (OnCollisionEnter2D).</summary>
 		public static void Contact(GameObject a, GameObject b)
 		{
 			SendContact(a, b);
@@ -212,16 +210,9 @@ namespace UnityEngine
 		}
 		static void SendContact(GameObject self, GameObject other)
 		{
-			var c2 = new Collision2D { gameObject = other, collider = other.GetComponent<Collider2D>(), rigidbody = other.GetComponentInParent<Rigidbody2D>() };
-			var c3 = new Collision { gameObject = other, collider = other.GetComponent<Collider>(), rigidbody = other.GetComponentInParent<Rigidbody>() };
+			var collision = new Collision2D { gameObject = other };
 			foreach (MonoBehaviour m in self.mComponents.OfType<MonoBehaviour>().ToArray())
-			{
-				if (m.mDestroyed) continue;
-				Call(m, "OnCollisionEnter2D", c2);
-				Call(m, "OnTriggerEnter2D", c2.collider);
-				Call(m, "OnCollisionEnter", c3);
-				Call(m, "OnTriggerEnter", c3.collider);
-			}
+				if (!m.mDestroyed) Call(m, "OnCollisionEnter2D", collision);
 		}
 
 		// 入力 -----------------------------------------------------------
@@ -231,7 +222,7 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { Input.QueueKey(key); }
 
 		// 破棄 -----------------------------------------------------------
-		internal static void QueueDestroy(Object obj, float time) { sDestroyQueue.Add(new KeyValuePair<Object, float>(obj, time)); }
+		internal static void QueueDestroy(Object obj) { sDestroyQueue.Add(obj); }
 		internal static void DestroyNow(Object obj)
 		{
 			GameObject go = obj as GameObject;
@@ -243,7 +234,7 @@ namespace UnityEngine
 				if (c is Behaviour b2 && b2.mAwoken) Call(c, "OnDestroy");
 				c.mDestroyed = true;
 				c.gameObject.mComponents.Remove(c);
-				sCoroutines.RemoveAll(co => co.mOwner == c);
+				StopCoroutines(co => co.mOwner == c);
 				return;
 			}
 			GameObject[] tree = Subtree(go).ToArray();
@@ -259,7 +250,7 @@ namespace UnityEngine
 				foreach (Component c in g.mComponents) c.mDestroyed = true;
 				sObjects.Remove(g);
 			}
-			sCoroutines.RemoveAll(co => co.mOwner.mDestroyed);
+			StopCoroutines(co => co.mOwner.mDestroyed);
 		}
 
 		// シーン ---------------------------------------------------------
@@ -269,7 +260,6 @@ namespace UnityEngine
 			foreach (GameObject go in sObjects.ToArray())
 				if (!go.mDestroyed && go.transform.mParent == null && !go.mDontDestroy) DestroyNow(go);
 			CurrentScene = name;
-			Time.LevelLoaded();
 			Build(() => { if (SceneLoader != null) SceneLoader(name); });
 		}
 
@@ -277,21 +267,14 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
-			var co = new Coroutine { mOwner = owner, mRoutine = routine, mMethodName = MethodNameOf(routine) };
+			var co = new Coroutine { mOwner = owner, mRoutine = routine };
 			sCoroutines.Add(co);
 			Advance(co);
 			return co;
 		}
-		static string MethodNameOf(IEnumerator routine)
+		internal static void StopCoroutines(Func<Coroutine, bool> match)
 		{
-			// コンパイラが作るクラス名 "<_Name>d__12" からメソッド名を取り出す
-			string n = routine.GetType().Name;
-			int a = n.IndexOf('<'), b = n.IndexOf('>');
-			return a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
-		}
-		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
-		{
-			foreach (Coroutine co in sCoroutines.Where(c => c.mOwner == owner && match(c)).ToArray())
+			foreach (Coroutine co in sCoroutines.Where(match).ToArray())
 			{
 				co.mDone = true;
 				sCoroutines.Remove(co);
@@ -314,8 +297,6 @@ namespace UnityEngine
 			co.mYieldFrame = Time.frameCount;
 			co.mWait = y;
 			if (y is WaitForSeconds) co.mWaitUntil = Time.time + ((WaitForSeconds)y).mSeconds;
-			else if (y is WaitForSecondsRealtime) co.mWaitUntil = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)y).mSeconds;
-			else if (y is IEnumerator) co.mWait = StartCoroutine(co.mOwner, (IEnumerator)y);
 		}
 		static bool Ready(Coroutine co, bool endOfFrame)
 		{
@@ -323,9 +304,6 @@ namespace UnityEngine
 			if (y is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame) return false;
 			if (y is WaitForSeconds) return Time.time >= co.mWaitUntil - 1e-5f;
-			if (y is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= co.mWaitUntil - 1e-5f;
-			if (y is Coroutine) return ((Coroutine)y).mDone;
-			if (y is CustomYieldInstruction) return !((CustomYieldInstruction)y).keepWaiting;
 			return Time.frameCount > co.mYieldFrame;
 		}
 		static void RunCoroutines(bool endOfFrame)
@@ -344,7 +322,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour mOwner;
 		internal IEnumerator mRoutine;
-		internal string mMethodName;
 		internal object mWait;
 		internal int mYieldFrame;
 		internal float mWaitUntil;
@@ -355,39 +332,14 @@ namespace UnityEngine
 		internal float mSeconds;
 		public WaitForSeconds(float seconds) { mSeconds = seconds; }
 	}
-	public sealed class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal float mSeconds;
-		public WaitForSecondsRealtime(float seconds) { mSeconds = seconds; }
-	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> mPredicate;
-		public WaitUntil(Func<bool> predicate) { mPredicate = predicate; }
-		public override bool keepWaiting { get { return !mPredicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> mPredicate;
-		public WaitWhile(Func<bool> predicate) { mPredicate = predicate; }
-		public override bool keepWaiting { get { return mPredicate(); } }
-	}
 
 	// Instantiate: シリアライズされるフィールドを複製し、階層内への参照は複製先へ付け替える
 	internal static class Cloner
 	{
 		static readonly Dictionary<Type, FieldInfo[]> sFields = new Dictionary<Type, FieldInfo[]>();
 
-		public static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent, Action<GameObject> place = null)
+		public static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
@@ -398,17 +350,15 @@ namespace UnityEngine
 			root.transform.localScale = src.transform.localScale;
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
-			if (parent != null) root.transform.SetParent(parent, false);
 			if (position.HasValue) root.transform.position = position.Value;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value;
-			if (place != null) place(root);
 			EngineHost.Build(() => { foreach (GameObject g in EngineHost.Subtree(root)) EngineHost.Register(g); });
 			return map[original];
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer };
+			var go = new GameObject(src.name, false);
 			go.mActiveSelf = src.mActiveSelf;
 			map[src] = go;
 			foreach (Component c in src.mComponents)
@@ -447,7 +397,6 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (f.FieldType.IsSubclassOf(typeof(Events.UnityEventBase))) continue;
 					bool serialized = IsEngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
 					if (serialized) list.Add(f);
 				}

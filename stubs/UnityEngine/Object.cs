@@ -8,10 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
-
 	public partial class Object
 	{
 		[NonSerialized] internal bool mDestroyed;
@@ -20,8 +16,6 @@ namespace UnityEngine
 		static int sNextId;
 
 		public virtual string name { get { return mName; } set { mName = value; } }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return mInstanceId; }
 		public override string ToString() { return name; }
 		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && mDestroyed); }
 		public override int GetHashCode() { return mInstanceId; }
@@ -37,25 +31,15 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
 		// 生成 -----------------------------------------------------------
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, position, rotation, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, position, rotation, parent); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			T clone = (T)Cloner.Clone(original, null, null, null, parent == null ? null : (Action<GameObject>)(go => go.transform.SetParent(parent, worldPositionStays)));
-			return clone;
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation, null); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, position, rotation); }
 
 		// 破棄 -----------------------------------------------------------
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t)
+		// フレームの終わりに破棄する
+		public static void Destroy(Object obj)
 		{
-			if (IsNull(obj)) return;
-			EngineHost.QueueDestroy(obj, Time.time + t);
+			if (!IsNull(obj)) EngineHost.QueueDestroy(obj);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -64,19 +48,15 @@ namespace UnityEngine
 
 		// 検索 -----------------------------------------------------------
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] FindObjectsOfType(Type type)
+		public static Object FindObjectOfType(Type type)
 		{
-			var list = new List<Object>();
 			foreach (GameObject go in EngineHost.LiveObjects())
 			{
 				if (!go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) list.Add(go);
 				foreach (Component c in go.mComponents)
-					if (!c.mDestroyed && type.IsInstanceOfType(c)) list.Add(c);
+					if (!c.mDestroyed && type.IsInstanceOfType(c)) return c;
 			}
-			return list.ToArray();
+			return null;
 		}
 	}
 
@@ -88,12 +68,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool mPrefab;
 		[NonSerialized] internal bool mDontDestroy;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
@@ -103,15 +78,11 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return mTransform; } }
-		public GameObject gameObject { get { return this; } }
-		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
 		public bool activeSelf { get { return mActiveSelf; } }
 		public bool activeInHierarchy
 		{
 			get { return mActiveSelf && (mTransform.mParent == null || mTransform.mParent.gameObject.activeInHierarchy); }
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -185,26 +156,19 @@ namespace UnityEngine
 		}
 
 		// メッセージ -----------------------------------------------------
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName, object value = null)
 		{
 			bool received = false;
 			foreach (Component c in mComponents.ToArray())
 			{
 				if (c.mDestroyed || !(c is MonoBehaviour)) continue;
-				MethodInfo m = Messages.Find(c.GetType(), methodName, true);
+				MethodInfo m = Messages.Find(c.GetType(), methodName);
 				if (m == null) continue;
 				received = true;
 				Messages.Invoke(c, m, value);
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
+			if (!received)
 				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject go in EngineHost.Subtree(this)) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public static GameObject Find(string path) { return EngineHost.FindByPath(path, false); }
@@ -216,8 +180,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.mTransform; } }
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
-		public bool CompareTag(string t) { return mGameObject.tag == t; }
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
@@ -226,10 +188,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { mGameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null) { mGameObject.BroadcastMessage(methodName, value); }
+		public void SendMessage(string methodName, object value = null) { mGameObject.SendMessage(methodName, value); }
 	}
 
 	public partial class Behaviour : Component
@@ -246,34 +205,12 @@ namespace UnityEngine
 				EngineHost.EnabledChanged(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return mEnabled && mGameObject.activeInHierarchy; } }
 	}
 
 	public partial class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; }
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Messages.Find(GetType(), methodName, true);
-			return StartCoroutine((IEnumerator)Messages.Invoke(this, m, value));
-		}
-		public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(this, c => c == routine); }
-		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, c => c.mRoutine == routine); }
-		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, c => c.mMethodName == methodName); }
-		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, c => true); }
-		public void Invoke(string methodName, float time)
-		{
-			MethodInfo m = Messages.Find(GetType(), methodName, true);
-			StartCoroutine(Delayed(m, time));
-		}
-		IEnumerator Delayed(MethodInfo m, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Messages.Invoke(this, m, null);
-		}
-		public static void print(object message) { Debug.Log(message); }
+		public void StopAllCoroutines() { EngineHost.StopCoroutines(c => c.mOwner == this); }
 	}
 
 	public partial class Transform : Component, IEnumerable
@@ -302,8 +239,7 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get { return mParent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays)
+		public void SetParent(Transform p, bool worldPositionStays = true)
 		{
 			if (p == mParent) return;
 			bool wasActive = gameObject.activeInHierarchy;
@@ -338,9 +274,6 @@ namespace UnityEngine
 			return t;
 		}
 		public IEnumerator GetEnumerator() { return mChildren.ToList().GetEnumerator(); }
-		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
-		public void SetAsLastSibling() { if (mParent != null) { mParent.mChildren.Remove(this); mParent.mChildren.Add(this); } }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
 
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
 		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
@@ -360,12 +293,7 @@ namespace UnityEngine
 		}
 		public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
@@ -373,21 +301,8 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
 
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) mLocalRotation = mLocalRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle) { mLocalRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis); }
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(t) : t; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void LookAt(Vector3 p) { }
+		public void Rotate(float x, float y, float z) { mLocalRotation = mLocalRotation * Quaternion.Euler(x, y, z); }
+		public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
 	}
 
 	// メッセージ (Awake, Update, ボタンの呼び出しなど) をリフレクションで探す
@@ -395,7 +310,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<(Type, string), MethodInfo> sCache = new Dictionary<(Type, string), MethodInfo>();
 
-		public static MethodInfo Find(Type type, string name, bool anyArgs)
+		public static MethodInfo Find(Type type, string name)
 		{
 			MethodInfo m;
 			if (sCache.TryGetValue((type, name), out m)) return m;

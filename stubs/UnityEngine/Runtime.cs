@@ -10,16 +10,13 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static Stopwatch sClock = Stopwatch.StartNew();
-		static float sUnscaled, sLevelStart;
+		static float sUnscaled;
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float unscaledTime { get { return sUnscaled; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - sLevelStart; } }
 		// 実時間の代わりに進めたフレームの時間を返す (同じ入力で同じ結果になるように)
 		public static float realtimeSinceStartup { get { return sUnscaled; } }
 
@@ -31,10 +28,9 @@ namespace UnityEngine
 			sUnscaled += dt;
 			time += deltaTime;
 		}
-		internal static void LevelLoaded() { sLevelStart = time; }
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledDeltaTime = sUnscaled = sLevelStart = 0;
+			time = deltaTime = unscaledDeltaTime = sUnscaled = 0;
 			frameCount = 0;
 			timeScale = 1f;
 		}
@@ -68,7 +64,6 @@ namespace UnityEngine
 		static TouchPhase sPhase;
 		static KeyCode sKey = KeyCode.None;
 
-		public static bool multiTouchEnabled { get; set; }
 		internal static void Queue(TouchPhase phase, float x, float y) { sEvents.Enqueue(new Event { phase = phase, pos = new Vector2(x, y) }); }
 		internal static void QueueKey(KeyCode key) { sKeys.Enqueue(key); }
 		internal static void Reset()
@@ -103,9 +98,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return sKey == key && key != KeyCode.None; }
-		public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool anyKeyDown { get { return sKey != KeyCode.None || sDown; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && sDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && sUp; }
 		public static bool GetMouseButton(int button) { return button == 0 && (sHeld || sUp); }
@@ -123,23 +115,12 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 640;
 		public static int height { get; set; } = 1136;
-		public static int sleepTimeout { get; set; }
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { English = 10, Japanese = 22, Korean = 23, Unknown = 43 }
 
 	public static class Application
 	{
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static int targetFrameRate { get; set; } = 60;
 		public static string version { get; set; } = "1.0";
-		public static string persistentDataPath { get { return Path.Combine(Path.GetTempPath(), "game-data"); } }
-		public static string loadedLevelName { get { return EngineHost.CurrentScene; } }
 		// 読み込みはフレームの終わりに行う
 		public static void LoadLevel(string name) { EngineHost.RequestScene(name); }
 		public static void OpenURL(string url) { EngineHost.Out.WriteLine("OpenURL: " + url); }
@@ -156,18 +137,14 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) { object v; return sValues.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { object v; return sValues.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return sValues.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-		public static bool HasKey(string key) { return sValues.ContainsKey(key); }
-		public static void DeleteKey(string key) { sValues.Remove(key); }
 		public static void DeleteAll() { sValues.Clear(); }
 		public static void Save() { }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { EngineHost.Out.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Log("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Log("Error: " + message); }
@@ -177,9 +154,6 @@ namespace UnityEngine
 			EngineHost.ErrorCount++;
 			Log("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
 	}
 
 	// 描画しない
@@ -188,7 +162,6 @@ namespace UnityEngine
 		public static Color color { get; set; }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
 	}
 
 	public static class Random
@@ -211,20 +184,7 @@ namespace UnityEngine
 				return c;
 			}
 		}
-		public bool orthographic { get; set; } = true;
-		public float orthographicSize { get; set; } = 568f;
-		public Color backgroundColor { get; set; }
-		public float depth { get; set; }
 		// 画面の1ピクセルがワールドの1単位
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
-		public Ray ScreenPointToRay(Vector3 p) { return new Ray(new Vector3(p.x, p.y, -1000f), Vector3.forward); }
-		public void Render() { }
-	}
-
-	public struct Ray
-	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
 	}
 }
