@@ -37,11 +37,9 @@ public static class ChallengeScene
 		// エディットのプレハブ: ボールの本体はプレイ用のボール
 		StageEdit_ObjList prefabs = EditPrefabs.Build();
 		GameObject editBall = prefabs.GetEditStageObjList()[(int)StageEdit_Obj.OBJ_TYPE.BALL].GetObj()[0];
-		if(editBall.GetComponent<Challenge_Ball>() == null) {
-			editBall.AddComponent<Rigidbody2D>();
-			editBall.AddComponent<CircleCollider2D>();
-			editBall.AddComponent<Challenge_Ball>();
-		}
+		editBall.AddComponent<Rigidbody2D>();
+		editBall.AddComponent<CircleCollider2D>();
+		editBall.AddComponent<Challenge_Ball>();
 
 		var managers = new GameObject("StageManager");
 		var stageManager = managers.AddComponent<Challenge_StageManager>();
@@ -170,8 +168,7 @@ public static class ChallengeScene
 
 	static GameObject Child(GameObject _parent, string _name, float _x, float _y)
 	{
-		var obj = new GameObject(_name);
-		obj.transform.SetParent(_parent.transform, false);
+		var obj = Program.Child(_parent, _name);
 		obj.transform.localPosition = new Vector3(_x, _y, 0);
 		return obj;
 	}

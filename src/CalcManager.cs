@@ -8,8 +8,6 @@ public static class CalcManager
 	// 回転軸
 	public enum AXIS
 	{
-		X,
-		Y,
 		Z,
 	}
 
@@ -19,7 +17,7 @@ public static class CalcManager
 	public static readonly Vector3 mVector3Zero = Vector3.zero;
 
 	/// <summary>
-	/// _center を中心に _pos を _angle 度回転させた位置を返す
+	/// _center を中心に _pos を _axis の周りに _angle 度回転させた位置を返す (2D なので Z 軸)
 	/// </summary>
 	public static Vector3 PosRotation2D(Vector3 _pos, Vector3 _center, float _angle, AXIS _axis)
 	{
@@ -28,20 +26,8 @@ public static class CalcManager
 		float sin = Mathf.Sin(rad);
 		Vector3 vec = _pos - _center;
 		Vector3 ret = vec;
-		switch(_axis) {
-		case AXIS.X:
-			ret.y = vec.y * cos - vec.z * sin;
-			ret.z = vec.y * sin + vec.z * cos;
-			break;
-		case AXIS.Y:
-			ret.z = vec.z * cos - vec.x * sin;
-			ret.x = vec.z * sin + vec.x * cos;
-			break;
-		case AXIS.Z:
-			ret.x = vec.x * cos - vec.y * sin;
-			ret.y = vec.x * sin + vec.y * cos;
-			break;
-		}
+		ret.x = vec.x * cos - vec.y * sin;
+		ret.y = vec.x * sin + vec.y * cos;
 		return ret + _center;
 	}
 

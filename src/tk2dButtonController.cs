@@ -1,25 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// tk2d のボタンの絵の操作
+/// tk2d のボタンの絵の操作 (tk2dSpriteController と同じ)
 /// </summary>
-public class tk2dButtonController : MonoBehaviour
+public class tk2dButtonController : tk2dSpriteController
 {
-	private tk2dSprite mSprite;
-
-	private tk2dSprite Sprite
-	{
-		get {
-			if(mSprite == null)
-				mSprite = GetComponent<tk2dSprite>();
-			return mSprite;
-		}
-	}
-
-	// ボタンの絵の名前
-	public string TextureName
-	{
-		get { return Sprite.GetTextureName(); }
-		set { Sprite.SetSprite(value); }
-	}
 }
