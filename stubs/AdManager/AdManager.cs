@@ -1,7 +1,6 @@
 // 広告サービス (バナー・インタースティシャル・動画広告の SDK をまとめたもの) の代役。
-// 広告は出さず、出した物を Shown に記録する。動画はすぐに見終わったことにして終了時の処理を呼ぶ。
+// 広告は出さず、出した物をログに書く。動画はすぐに見終わったことにして終了時の処理を呼ぶ。
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class AdManager : MonoBehaviour
@@ -11,9 +10,6 @@ public class AdManager : MonoBehaviour
 
 	// 広告が使えるか (バナーの分だけ画面の物をずらすのに使われる)
 	public static bool IsAvailablAdFlg = true;
-
-	// 出した広告の記録 ("Banner BOTTOM", "BannerHide BOTTOM", "Interstitial LOAD", "Video")
-	public List<string> Shown = new List<string>();
 
 	static AdManager sInstance;
 	public static AdManager Instance
@@ -30,12 +26,11 @@ public class AdManager : MonoBehaviour
 
 	public void ShowBanner(BANNER_POS pos, bool show = true)
 	{
-		Shown.Add((show ? "Banner " : "BannerHide ") + pos);
+		Debug.Log("[広告] バナー " + pos + (show ? "" : " 非表示"));
 	}
 
 	public void ShowInterstitial(MOVIE_AD_TYPE type)
 	{
-		Shown.Add("Interstitial " + type);
 		Debug.Log("[広告] インタースティシャル " + type);
 	}
 
@@ -46,7 +41,6 @@ public class AdManager : MonoBehaviour
 
 	public void PlayVideoAd(Action finished, bool reward)
 	{
-		Shown.Add("Video");
 		Debug.Log("[広告] 動画広告");
 		finished();
 	}
