@@ -146,6 +146,24 @@ public class ChallengeTests : IDisposable
 		Assert.Equal(1, NiftyServer.GetRanking(UserId(), true).myRank);
 	}
 
+	// ポーズ中は時計もクリアも止まる (2 回目のポーズも同じ)
+	[Fact]
+	public void Pause_StopsTheClockAndTheClear_EveryTime()
+	{
+		EnterBuiltIn(2);
+		Run("seconds 1.2", "down 320 568", "up 320 568");
+		for(int i = 0; i < 2; ++i) {
+			Run("button Scene_Challenge ClickPauseButton", "frames 1");
+			Thread.Sleep(300);
+			Run("contact BALL SWITCH", "seconds 1");
+			Assert.DoesNotContain("CLEAR", Show("Result"));
+			Run("button Pause ClickResumeButton", "frames 1");
+		}
+		Run("contact BALL SWITCH", "seconds 1");
+		Assert.StartsWith("CLEAR!! | ", Show("Result"));
+		Assert.True(GameSaveData.GetChallengeBestTime(2) < 0.3f);
+	}
+
 	// 保存するクリアタイムは表示と同じく 1/100 秒で切り捨て (1/1000 の位が 5 以上の時に止める)
 	[Fact]
 	public void ClearTime_IsCutToHundredths()

@@ -138,7 +138,7 @@ namespace UnityEngine
 			if (IsPrefab(go) || !sObjects.Contains(go)) return;
 			foreach (GameObject g in Subtree(go).ToArray())
 			{
-				if (!g.mActiveSelf) continue;
+				if (g != go && !g.mActiveSelf) continue;
 				if (!active) Sleep(g);
 				else if (sBuildDepth == 0 && g.activeInHierarchy) Wake(g);
 			}
