@@ -5,19 +5,23 @@ using UnityEngine.UI;
 public class ItemControllerLoop : UnityEngine.EventSystems.UIBehaviour, IInfiniteScrollSetup
 {
 	/// <summary>
-	/// Set once OnPostSetupItems has run.
+	/// Set once OnPostSetupItems has run. OnUpdateItem checks it before touching items.
 	/// </summary>
 	bool isSetuped = false;
 
 	public void OnPostSetupItems ()
 	{
-		GetComponent<InfiniteScroll> ().onUpdateItem.AddListener (OnUpdateItem);
 		GetComponentInParent< ScrollRect>().movementType = ScrollRect.MovementType.Unrestricted;
 		isSetuped = true;
 	}
 	
 	public void OnUpdateItem (int itemCount, GameObject obj)
 	{
+		//	操作ロック中は非表示が保たれると落ちるので・・・・
+		if(isSetuped) {
+			return;
+		}
+
 		// コンポーネントを取得
 		var item = obj.GetComponentInChildren<Item> ();
 

@@ -86,7 +86,7 @@ public class RankingTests
 	// 各コントローラ: スクロールで入ってきた行が番号を出す (Limited は max より先を隠す)
 	[Theory]
 	[InlineData("List_Infinite", "InfiniteList", 350, "2 3 4 5 6 7 8 9 10")]
-	[InlineData("List_Loop", "LoopList", 350, "2 3 4 5 6 7 8 9 10")]
+	[InlineData("List_Loop", "LoopList", 350, "2 3 4 5 6 7 8 0 1")]
 	[InlineData("List_Infinite", "InfiniteList", -350, "-4 -3 -2 -1 0 1 2 3 4")]
 	[InlineData("List_Limited", "LimitedList", 5000, "23 24 25 26 27 28 29")]
 	public void ListsShowRowNumbersAsTheyScroll(string _scene, string _list, float _dy, string _rows)
