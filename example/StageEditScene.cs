@@ -12,10 +12,10 @@ public static class StageEditScene
 
 	public static void Build()
 	{
-		// パレット (ボタンのタッチを先に見るので先に置く)
-		var palette = new GameObject("ObjManager");
+		// ステージ (削除モードの終わりをパレットより先に見るので先に置く)、パレット
 		var stageObj = new GameObject("StageEdit");
 		var stage = stageObj.AddComponent<StageEdit_Stage>();
+		var palette = new GameObject("ObjManager");
 
 		// 背景パネル (グリッドの後ろ)
 		var back = Sprite("BackGround", null, GRID_X + 252, GRID_Y - 252, 10, "edit_back");

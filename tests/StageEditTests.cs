@@ -127,14 +127,16 @@ public class StageEditTests : IDisposable
 		Run("down " + Cell(1, 8), "move " + Cell(1, 8), "move " + Cell(2, 8), "move " + Cell(3, 8), "up " + Cell(3, 8), "frames 20");
 		Assert.Equal("8.0.4.0.2,8.1.2.0.0|0|1", Data());
 		Assert.Equal(2, Objs().Length);
-		Run("down 320 1060", "up 320 1060", "frames 5");
+		// パレットからのスライドで削除モードが終わり、選んだ物が置かれる
+		Slide(5, 0, 5);
 		Assert.False(Stage().IsDeleteMode());
+		Assert.Equal("8.0.4.0.2,8.1.2.0.0,0.5.5.0.0|0|1", Data());
 
 		// 帯のドラッグ中は色を替えない
 		Run("down 300 150", "move 200 150", "button BackColor05 ClickBackColor", "up 200 150", "frames 5");
-		Assert.Equal("8.0.4.0.2,8.1.2.0.0|0|1", Data());
+		Assert.Equal("8.0.4.0.2,8.1.2.0.0,0.5.5.0.0|0|1", Data());
 		Run("button BackColor05 ClickBackColor", "frames 5");
-		Assert.Equal("8.0.4.0.2,8.1.2.0.0|5|1", Data());
+		Assert.Equal("8.0.4.0.2,8.1.2.0.0,0.5.5.0.0|5|1", Data());
 		Assert.Equal(StageEditDataManager.BACK_COLOR[5], GameObject.Find("BackGround").GetComponent<tk2dSprite>().color);
 		Assert.All(Objs(), _o => Assert.Equal(StageEditDataManager.FRAME_COLOR[5], _o.GetHitCheck().GetComponent<tk2dSlicedSprite>().color));
 		Assert.Equal(StageEditDataManager.BLOCK_COLOR[5], Objs()[1].GetComponentInChildren<tk2dSprite>().color);
