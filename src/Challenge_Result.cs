@@ -66,6 +66,18 @@ public class Challenge_Result : MonoBehaviour
 	/// </summary>
 	public void NextStage()
 	{
+		//もどる時と同じく、遊んだステージの結果(プレイ数・クリア・ハート)を送ってから次へ
+		SingletonCustom<NiftyNetwork>.Instance.CallEndGame(StageEditDataManager.GetEditStagePlayNum(), mClearFlg, mHeartFlg, false, CallbackEndGame);
+	}
+
+	/// <summary>結果の送信を受けての処理 (失敗はこのステージのまま通信エラー)</summary>
+	void CallbackEndGame(NiftyNetwork.StageData value)
+	{
+		if (!value.success)
+		{
+			CallbackNextStage(value);
+			return;
+		}
 		SingletonCustom<NiftyNetwork>.Instance.CallFindStage(NiftyNetwork.FIND_MODE.FAVORITE, false, CallbackNextStage);
 	}
 

@@ -146,6 +146,23 @@ public class ChallengeTests : IDisposable
 		Assert.Equal(1, NiftyServer.GetRanking(UserId(), true).myRank);
 	}
 
+	// マイリストの「次へ」: 遊んだステージの結果 (プレイ数・ハート) を送ってから次のお気に入りへ
+	[Fact]
+	public void MyListNext_SendsThePlayedStagesResult_ThenOpensTheNextFavourite()
+	{
+		NiftyServer.EndGame("me", "10004", 0, false, string.Empty, true);
+		NiftyServer.EndGame("me", "10006", 0, false, string.Empty, true);
+		int plays = NiftyServer.GetStage("me", "10004").playNum;
+		Run("pref NIFTY_USER_ID string me", "pref STARTING_EDIT_MODE int 1", "scene EDIT_MODE", "frames 5", "button Scene_EditMode ClickMyList", "seconds 2.2",
+			"button Scene_Challenge ClickHeartButton", "down 320 568", "up 320 568", "button Scene_Challenge ClickGiveUpButton", "frames 3",
+			"button Scene_Challenge ClickRetryButton", "seconds 2.5",
+			"button Scene_Challenge ClickMyListNextButton", "seconds 2");
+		Assert.Equal("10006", StageEditDataManager.GetEditStageId());
+		Assert.Equal("2/2", Show("MyListController"));
+		Assert.Equal(plays + 2, NiftyServer.GetStage("me", "10004").playNum);
+		Assert.DoesNotContain("10004", NiftyServer.GetUser("me").favorites);
+	}
+
 	// ポーズ中は時計もクリアも止まる (2 回目のポーズも同じ)
 	[Fact]
 	public void Pause_StopsTheClockAndTheClear_EveryTime()
