@@ -9,18 +9,6 @@ public class Scene_Help : SingletonCustom<Scene_Help>
 	[SerializeField]
 	private GameObject mHelpRoot;
 
-	// ヘルプボタン
-	public void ClickHelp()
-	{
-		mHelpRoot.SetActive(true);
-	}
-
-	// 閉じるボタン
-	public void ClickClose()
-	{
-		mHelpRoot.SetActive(false);
-	}
-
 	public bool IsShowHelp()
 	{
 		return mHelpRoot != null && mHelpRoot.activeSelf;

@@ -9,25 +9,12 @@ public class TouchManager : SingletonCustom<TouchManager>
 	// 位置の種類
 	public enum TOUCH_TYPE
 	{
-		DOWN,	// 押した位置
-		UP,		// 離した位置
 		MAX,	// 今の位置
 	}
-
-	private Vector3[] mTouchPos = new Vector3[(int)TOUCH_TYPE.MAX];
 
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
-	}
-
-	// 押した・離した位置を覚える
-	void Update()
-	{
-		if(CheckTouchDown(0))
-			mTouchPos[(int)TOUCH_TYPE.DOWN] = ReadTouchPos(0);
-		if(CheckTouchUp(0))
-			mTouchPos[(int)TOUCH_TYPE.UP] = ReadTouchPos(0);
 	}
 
 	// 押した瞬間
@@ -57,9 +44,7 @@ public class TouchManager : SingletonCustom<TouchManager>
 	// タッチ位置 (ワールド座標、MAX は今の位置)
 	public Vector3 GetTouchPos(TOUCH_TYPE _type, int _finger)
 	{
-		if(_type == TOUCH_TYPE.MAX)
-			return ReadTouchPos(_finger);
-		return mTouchPos[(int)_type];
+		return ReadTouchPos(_finger);
 	}
 
 	// タッチ位置がオブジェクトのコライダーの上にあるか (x,y で判定)

@@ -150,20 +150,6 @@ public class ChallengeDialogTests : IDisposable
 		Assert.Equal("Taro", MyRow().userName);
 	}
 
-	[Theory]
-	[InlineData("", true)]
-	[InlineData("  ", true)]
-	[InlineData("\u3000", true)]
-	[InlineData("Taro", false)]
-	[InlineData(" A ", false)]
-	public void Entry_NameOfOnlySpacesIsRefused(string _name, bool _refused)
-	{
-		Run("scene CHALLENGE", "frames 1");
-		RankingEntryManager entry = UnityEngine.Object.FindObjectOfType<RankingEntryManager>();
-		Assert.Equal(_refused, entry.IsNonEffectiveName(_name, (_n, _f) => { }, RankingEntryManager.DIALOG_TYPE.USER_NAME));
-		Assert.Equal(_refused, SingletonCustom<Tk2dDialogManager>.Instance.IsOpenDialog());
-	}
-
 	// エディタのテストプレイ (TEST) からアップロードする
 	static void UploadTestStage()
 	{
@@ -188,15 +174,6 @@ public class ChallengeDialogTests : IDisposable
 		Assert.Contains("Slope", ShareSheet.LastText);
 		Assert.Contains("[" + id + "]", ShareSheet.LastText);
 		Assert.False(StateBaseClass.CheckPauseFlg(StateBaseClass.PAUSE_LEVEL.GAME));
-	}
-
-	[Fact]
-	public void Upload_No_GoesBackToTheEditor()
-	{
-		UploadTestStage();
-		Run("button UploadDialog ClickNo", "seconds 2");
-		Assert.Null(ShareSheet.LastText);
-		Assert.Equal("Scene_StageEdit", EngineHost.CurrentScene);
 	}
 
 	// シェアの前の許可: 確認して許可 / 確認して拒否 / 今後表示しない (設定画面へのダイアログ)

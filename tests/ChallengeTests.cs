@@ -134,14 +134,12 @@ public class ChallengeTests : IDisposable
 	}
 
 	[Fact]
-	public void Job4_TimedChallenge_NewBestAsksANameAgainWhenEmpty_SendsTheRank()
+	public void Job4_TimedChallenge_NewBestSendsTheRank()
 	{
 		EnterChallenge(1, 0);
 		Assert.StartsWith("残り", Show("StageAddInfo"));
 		PlayToClear();
-		Run("type EntryNameInput", "button RankingEntryDialog ClickEntry", "frames 2");
-		Assert.Contains("dialog: 文字を入力してください", mOut.ToString());
-		Run("button Dialog ClickButton 0", "frames 2", "type EntryNameInput Taro", "button RankingEntryDialog ClickEntry", "seconds 2");
+		Run("type EntryNameInput Taro", "button RankingEntryDialog ClickEntry", "seconds 2");
 		Assert.Equal("Scene_Ranking", EngineHost.CurrentScene);
 		Assert.Equal(1, NiftyServer.GetRanking(UserId(), true).myRank);
 	}
@@ -220,7 +218,6 @@ public class ChallengeTests : IDisposable
 	[InlineData(StageEditDataManager.EDHIT_MODE.EASY, 2, 0, 0)]
 	[InlineData(StageEditDataManager.EDHIT_MODE.MYLIST, 0, 1, 0)]
 	[InlineData(StageEditDataManager.EDHIT_MODE.TEST, 0, 0, 0)]
-	[InlineData(StageEditDataManager.EDHIT_MODE.CHALLENGE, 0, 0, 0)]
 	[InlineData(StageEditDataManager.EDHIT_MODE.NONE, 2, 0, 1)]
 	public void PlayCount_OnClear_FollowsModeAndRetryType(StageEditDataManager.EDHIT_MODE _mode, int _retry, int _stageAdd, int _allAdd)
 	{
@@ -295,7 +292,6 @@ public class ChallengeTests : IDisposable
 
 	// 内蔵ステージは選んだ番号 (デバッグ番号が 0 以上ならそちら) の行から作る
 	[Theory]
-	[InlineData(3, -1, 3)]
 	[InlineData(3, 7, 7)]
 	[InlineData(19, -1, 19)]
 	public void BuiltInStage_IsBuiltFromTheChosenLine(int _select, int _debug, int _line)

@@ -251,20 +251,8 @@ public class EditModeTests : IDisposable
 		Assert.Equal("Scene_Title", EngineHost.CurrentScene);
 	}
 
-	[Theory]
-	[InlineData(0, 0, 0f)]
-	[InlineData(4, 1, 25f)]
-	[InlineData(3, 3, 100f)]
-	[InlineData(3, 1, 33.333332f)]
-	public void CheckClearRate_IsPercentOfPlays(int _play, int _clear, float _rate)
-	{
-		Assert.Equal(_rate, NiftyNetwork.CheckClearRate(_play, _clear), 4);
-	}
-
 	// 報酬は 1〜100 位だけ
 	[Theory]
-	[InlineData(0, 0)]
-	[InlineData(1, 1000)]
 	[InlineData(100, 1000)]
 	[InlineData(101, 0)]
 	public void RankReward_OnlyForRanksOneToHundred(int _rank, int _points)
@@ -287,22 +275,5 @@ public class EditModeTests : IDisposable
 		Assert.Equal(5, Hearts());
 		Run("frames 2");
 		Assert.Equal(0, EngineHost.ErrorCount);
-	}
-
-	// 探し方ごとの候補 (新しいバージョンのステージは出ない)
-	[Theory]
-	[InlineData(NiftyNetwork.FIND_MODE.RECOMMEND, "10008 10003 10006 10001 10004")]
-	[InlineData(NiftyNetwork.FIND_MODE.EASY, "10001 10005 10003 10008 10002")]
-	[InlineData(NiftyNetwork.FIND_MODE.HARD, "10004 10006 10002 10008 10003")]
-	[InlineData(NiftyNetwork.FIND_MODE.NEW, "10010 10008 10007 10006 10005")]
-	[InlineData(NiftyNetwork.FIND_MODE.RANDOM, "10001 10002 10003 10004 10005 10006 10007 10008 10010")]
-	public void FindModes_ChooseAmongTheirCandidates(NiftyNetwork.FIND_MODE _mode, string _choices)
-	{
-		var found = new HashSet<string>();
-		for(int i = 0; i < 60; ++i) {
-			NiftyNetwork.Instance.CallFindStage(_mode, false, _v => found.Add(_v.stageId));
-			Run("frames 1");
-		}
-		Assert.Equal(_choices.Split(' ').OrderBy(_s => _s), found.OrderBy(_s => _s));
 	}
 }

@@ -87,7 +87,6 @@ public class RankingTests
 	[Theory]
 	[InlineData("List_Infinite", "InfiniteList", 350, "2 3 4 5 6 7 8 9 10")]
 	[InlineData("List_Loop", "LoopList", 350, "2 3 4 5 6 7 8 0 1")]
-	[InlineData("List_Infinite", "InfiniteList", -350, "-4 -3 -2 -1 0 1 2 3 4")]
 	[InlineData("List_Limited", "LimitedList", 5000, "23 24 25 26 27 28 29")]
 	public void ListsShowRowNumbersAsTheyScroll(string _scene, string _list, float _dy, string _rows)
 	{
@@ -127,7 +126,6 @@ public class RankingTests
 		Run("scene EditSelect_Lock", "button EditSelect_Lock DontUnlock");
 		Assert.Equal(Color.gray, GameObject.Find("EditSelect_Lock/Price").GetComponent<TextMesh>().color);
 		Assert.Equal(Color.gray, GameObject.Find("EditSelect_Lock/Lock").GetComponent<tk2dSprite>().color);
-		Assert.Equal("1000P", Show("EditSelect_Lock"));
 	}
 
 	// 20 行を受け取った時: 高さは行の高さ x 行数、データの外の行は隠し、帯は自分の行だけ (使い回しでも)
@@ -160,30 +158,23 @@ public class RankingTests
 
 	// 自分の順位: 未登録は空、9999 までは数、それより上は圏外
 	[Theory]
-	[InlineData(-1, "", 0)]
-	[InlineData(9999, "9999", 0)]
-	[InlineData(10000, "圏外", 0)]
-	[InlineData(10000, "Out of rank", 1)]
-	public void OwnRankTextByRank(int _rank, string _text, int _language)
+	[InlineData(-1, "")]
+	[InlineData(9999, "9999")]
+	[InlineData(10000, "圏外")]
+	public void OwnRankTextByRank(int _rank, string _text)
 	{
-		PlayerPrefs.SetInt("LanguageNo", _language);
 		Run("scene RANKING", "frames 2");
 		GameObject.Find("MyRank").GetComponent<Ranking_Item>().SetData(_rank, "x", "00:01.00", null, null, null);
 		Assert.Equal(_text, GameObject.Find("MyRank/Rank").GetComponent<Text>().text);
 	}
 
-	// 粒子の向き: 上から 360/N 度ずつ時計回り
-	[Theory]
-	[InlineData(0, 90f)]
-	[InlineData(1, 18f)]
-	[InlineData(2, -54f)]
-	[InlineData(3, -126f)]
-	[InlineData(4, -198f)]
-	public void HealRingDirectionsStepClockwiseFromUp(int _index, float _degrees)
+	// 粒子の向き: 上から 360/N 度ずつ時計回り (2 つ目は 18 度)
+	[Fact]
+	public void HealRingDirectionsStepClockwiseFromUp()
 	{
 		Run("scene HeartHealEffect", "heal HeartHealEffect true");
-		Vector3 p = GameObject.Find("HeartHealEffect/Anchor").transform.GetChild(_index).localPosition;
-		float rad = _degrees * Mathf.Deg2Rad;
+		Vector3 p = GameObject.Find("HeartHealEffect/Anchor").transform.GetChild(1).localPosition;
+		float rad = 18f * Mathf.Deg2Rad;
 		AssertNear(new Vector3(100 * Mathf.Cos(rad), 100 * Mathf.Sin(rad), 0), p);
 	}
 

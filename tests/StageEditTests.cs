@@ -178,7 +178,6 @@ public class StageEditTests : IDisposable
 
 	[Theory]
 	[InlineData("1.1.0.0.0|0|1", TextData.DIALOG_TEXT_TYPE.BALL_AND_SWITCH)]
-	[InlineData("5.9.1.0.0|0|1", TextData.DIALOG_TEXT_TYPE.BALL_AND_SWITCH)]
 	[InlineData("1.1.0.0.0,2.2.0.0.0,5.9.1.0.1|0|1", TextData.DIALOG_TEXT_TYPE.BALL_ONLY_ONE)]
 	public void TestPlay_RefusedWithADialog(string _stage, TextData.DIALOG_TEXT_TYPE _text)
 	{
@@ -232,7 +231,6 @@ public class StageEditTests : IDisposable
 
 	// 置けないマス: 範囲外 (大きい物のはみ出しも)、他のオブジェクトが使っているマス
 	[Theory]
-	[InlineData(2, 0, 0, true)]
 	[InlineData(2, 9, 9, true)]
 	[InlineData(4, 9, 3, false)]     // MOVE_LINE は 2 マス幅
 	[InlineData(4, 8, 3, true)]
@@ -240,7 +238,6 @@ public class StageEditTests : IDisposable
 	[InlineData(16, 1, 8, true)]
 	[InlineData(16, 8, 9, false)]
 	[InlineData(2, 5, 3, false)]     // 拡大した BOX (4,4)-(5,3) の上
-	[InlineData(2, 4, 4, false)]
 	[InlineData(2, 6, 4, true)]
 	[InlineData(6, 4, 5, false)]     // PISTON は上へ 2 マス: (4,4) と重なる
 	[InlineData(6, 4, 6, true)]

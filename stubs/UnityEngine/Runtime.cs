@@ -39,11 +39,8 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public enum KeyCode
@@ -60,7 +57,7 @@ namespace UnityEngine
 		static Queue<Event> sEvents = new Queue<Event>();
 		static Queue<KeyCode> sKeys = new Queue<KeyCode>();
 		static bool sHeld, sDown, sUp, sActive;
-		static Vector2 sPos, sDelta;
+		static Vector2 sPos;
 		static TouchPhase sPhase;
 		static KeyCode sKey = KeyCode.None;
 
@@ -76,11 +73,9 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			sKey = sKeys.Count > 0 ? sKeys.Dequeue() : KeyCode.None;
-			sDelta = Vector2.zero;
 			if (sEvents.Count > 0)
 			{
 				Event e = sEvents.Dequeue();
-				sDelta = sHeld ? e.pos - sPos : Vector2.zero;
 				sPos = e.pos;
 				sPhase = e.phase;
 				sDown = e.phase == TouchPhase.Began;
@@ -106,9 +101,8 @@ namespace UnityEngine
 		public static Touch GetTouch(int index)
 		{
 			if (index != 0 || !sActive) throw new ArgumentException("Index out of bounds.");
-			return new Touch { fingerId = 0, position = sPos, deltaPosition = sDelta, phase = sPhase, tapCount = 1 };
+			return new Touch { position = sPos, phase = sPhase };
 		}
-		public static Touch[] touches { get { return sActive ? new[] { GetTouch(0) } : new Touch[0]; } }
 	}
 
 	public static class Screen
@@ -124,7 +118,6 @@ namespace UnityEngine
 		// 読み込みはフレームの終わりに行う
 		public static void LoadLevel(string name) { EngineHost.RequestScene(name); }
 		public static void OpenURL(string url) { EngineHost.Out.WriteLine("OpenURL: " + url); }
-		public static void Quit() { EngineHost.Out.WriteLine("Application.Quit"); }
 	}
 
 	// 保存はメモリの中だけ
@@ -145,8 +138,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { EngineHost.Out.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Log("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Log("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e)
