@@ -569,10 +569,6 @@ public class Scene_EditMode : MonoBehaviour
 
 	public void CallbackGetStage(NiftyNetwork.StageData value)
 	{
-		// Cleared on every result, success or failure, so IsButtonActive lets the buttons respond
-		// again once the lookup ends.
-		mMoveChallengeStage = false;
-
 		//結果
 		if (value.success)
 		{
@@ -581,6 +577,10 @@ public class Scene_EditMode : MonoBehaviour
 		else
 		{
 			Debug.Log("通信に失敗しました");
+
+			// Cleared only on failure, so IsButtonActive lets the buttons respond again; a found
+			// challenge keeps them locked through the wait before the scene change.
+			mMoveChallengeStage = false;
 
 			AdManager.Instance.ShowBanner(AdManager.BANNER_POS.BOTTOM, true);
 

@@ -150,6 +150,9 @@ public class EditModeTests : IDisposable
 		Run("button Scene_EditMode ClickChallenge");
 		Assert.Equal(4, StageEditDataManager.GetHeartNum());
 		Assert.Equal(4, Hearts());
+		// 見つかった後の演出の待ちに押しても、もうハートは減らない
+		Run("seconds 1.5", "button Scene_EditMode ClickChallenge");
+		Assert.Equal(4, StageEditDataManager.GetHeartNum());
 		Run("seconds 6");
 		Assert.Equal("Scene_Challenge", EngineHost.CurrentScene);
 		Assert.Equal(StageEditDataManager.EDHIT_MODE.CHALLENGE, StageEditDataManager.GetEditModeType());
