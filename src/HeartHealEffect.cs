@@ -24,6 +24,9 @@ public class HeartHealEffect : MonoBehaviour
 	float REDUCE_EFFECT_CORR = 1.0f;
 	private void Init()
 	{
+		// 前回の粒子を消す
+		if (mHealEffect != null)
+			foreach (var effect in mHealEffect) Destroy(effect.gameObject);
 		mMoveVec = new Vector3[HEAL_EFFECT_NUM];
 		mHealEffect = new ParticleSystem[HEAL_EFFECT_NUM];
 		mMoveVec[0] = Vector3.up;

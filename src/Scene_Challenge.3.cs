@@ -615,10 +615,8 @@ public partial class Scene_Challenge : StateBaseClass
 
         if (StageEditDataManager.GetEditModeType() == StageEditDataManager.EDHIT_MODE.CHALLENGE)
         {
-            // The interval is reset again after the check, so the countdown never builds up from
-            // one frame to the next. Any positive unscaledTime makes it drop to zero or below
-            // within that same frame.
-            mTimeLeftUpdateInterval -= Time.unscaledTime;
+            // The text is rebuilt once per TIME_LEFT_UPDATE_INTERVAL of unscaled time.
+            mTimeLeftUpdateInterval -= Time.unscaledDeltaTime;
             if (mTimeLeftUpdateInterval <= 0f)
             {
                 // 経過時間表示を更新
@@ -626,7 +624,6 @@ public partial class Scene_Challenge : StateBaseClass
                 // 更新間隔初期化
                 mTimeLeftUpdateInterval = TIME_LEFT_UPDATE_INTERVAL;
             }
-            mTimeLeftUpdateInterval = TIME_LEFT_UPDATE_INTERVAL;
         }
     }
 
