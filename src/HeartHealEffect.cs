@@ -26,7 +26,12 @@ public class HeartHealEffect : MonoBehaviour
 	{
 		// 前回の粒子を消す
 		if (mHealEffect != null)
-			foreach (var effect in mHealEffect) Destroy(effect.gameObject);
+		{
+			for (int i = 0; i < mHealEffect.Length; i++)
+			{
+				Destroy(mHealEffect[i].gameObject);
+			}
+		}
 		mMoveVec = new Vector3[HEAL_EFFECT_NUM];
 		mHealEffect = new ParticleSystem[HEAL_EFFECT_NUM];
 		mMoveVec[0] = Vector3.up;
