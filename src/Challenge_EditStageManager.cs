@@ -65,7 +65,7 @@ public class Challenge_EditStageManager : SingletonCustom<Challenge_EditStageMan
 		CalcManager.mCalcVector3.x += StageEdit_Stage.GRID_SIZE.x * _objData.h;
 		CalcManager.mCalcVector3.y -= StageEdit_Stage.GRID_SIZE.y * _objData.v;
 
-		StageEdit_Obj _obj = Instantiate(mStageObjPref.GetEditStageObjList()[_objData.objNo], CalcManager.mCalcVector3, Quaternion.identity) as StageEdit_Obj;
+		StageEdit_Obj _obj = Instantiate(mStageObjPref.GetEditStageObjList()[_objData.objNo], CalcManager.mCalcVector3, Quaternion.identity);
 		_obj.Init(_objData.objNo, _colorNo, _stageVersion);
 		_obj.transform.parent = _anchor.transform;
 

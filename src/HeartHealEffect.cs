@@ -45,7 +45,7 @@ public class HeartHealEffect : MonoBehaviour
 		CalcManager.mCalcVector3.z = -10.0f;
 		for (int i = 0; i < mMoveVec.Length;++i)
 		{
-			mHealEffect[i] = Instantiate(mHealEffectPref, mHealEffectAnchor.position + CalcManager.mCalcVector3, Quaternion.identity) as ParticleSystem;
+			mHealEffect[i] = Instantiate(mHealEffectPref, mHealEffectAnchor.position + CalcManager.mCalcVector3, Quaternion.identity);
 			mHealEffect[i].transform.parent = mHealEffectAnchor;
 		}
 		mPlayTime = PLAY_TIME;

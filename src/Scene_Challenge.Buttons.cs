@@ -95,7 +95,7 @@ public partial class Scene_Challenge : StateBaseClass
 
     private IEnumerator ScreenShot()
     {
-        SingletonCustom<AudioManager>.Instance.SePlay(global::AudioManager.SE_INDEX.BUTTON_CAMERA);
+        SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_CAMERA);
 
         if (mGameEndFlg)
         {
@@ -153,13 +153,13 @@ public partial class Scene_Challenge : StateBaseClass
             && SingletonCustom<NiftyNetwork>.Instance.GetRecommendNum() >= SingletonCustom<NiftyNetwork>.Instance.GetRecommendMaxNum())
         {
             SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog(TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.UNABLE_ADD_FAVORITES)
-                                    , (GameObject)null, string.Empty, -1, 0f, !Define.IsEnglishLanguage() ? 550 : 625);
+                                    , null, string.Empty, -1, 0f, !Define.IsEnglishLanguage() ? 550 : 625);
         }
         else if (IsMyStage())
         {
             // 自分の作ったステージにはハートを付けられないダイアログを表示する
             SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog(TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.DONT_RECOMMENDED_MY_STAGE)
-														, (GameObject)null, string.Empty, -1, 0f, !Define.IsEnglishLanguage() ? 675 : 600);
+														, null, string.Empty, -1, 0f, !Define.IsEnglishLanguage() ? 675 : 600);
         }
         else
         {
@@ -197,7 +197,7 @@ public partial class Scene_Challenge : StateBaseClass
             mResultObject.SetHeartFlg(IsHeart());
         }
 
-        SingletonCustom<AudioManager>.Instance.SePlay(global::AudioManager.SE_INDEX.BUTTON_COMMON);
+        SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
     }
 
     /// <summary>相データベースを見てMyStageのチェックをする</summary>
@@ -225,7 +225,7 @@ public partial class Scene_Challenge : StateBaseClass
 		//次のステージへ
 		mResultObject.NextStage();
 
-		SingletonCustom<AudioManager>.Instance.SePlay(global::AudioManager.SE_INDEX.BUTTON_COMMON);
+		SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
 	}
 
 	#region OpenSettingMethod
@@ -250,7 +250,7 @@ public partial class Scene_Challenge : StateBaseClass
                     //【１度目の拒否の場合】スクリーンショットボタン押下下時にパーミッションダイヤログを出していないため、
                     // 本処理に入ることはない想定(念の為メッセージロジックは残す。)。
                     SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog(TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.SCREENSHOT_PERMISSION_INFO)
-                                                    , (GameObject)null, string.Empty, !Define.IsEnglishLanguage() ? 8f : 8f
+                                                    , null, string.Empty, !Define.IsEnglishLanguage() ? 8f : 8f
                                                     , 0f, 650f, !Define.IsEnglishLanguage() ? 320 : 350);
                 }
                 else

@@ -118,7 +118,7 @@ public partial class Scene_Challenge : StateBaseClass
         {
             //チャレンジ終了ダイアログ
             SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog(TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.FINISH_AGGREGATE)
-                                                                            , (GameObject)null, string.Empty, -1, 0f, 650, !Define.IsEnglishLanguage() ? -1 : 450);
+                                                                            , null, string.Empty, -1, 0f, 650, !Define.IsEnglishLanguage() ? -1 : 450);
             SingletonCustom<NiftyNetwork>.Instance.HideDialog();
         }
 

@@ -344,7 +344,7 @@ public partial class Scene_Challenge : StateBaseClass
         {
             SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog("Best Time!!"
                                                             + System.Environment.NewLine + m_TimeCountMesh.text
-                                                            , (GameObject)null);
+                                                            , null);
 
             SingletonCustom<NiftyNetwork>.Instance.UpdateNowBestTime(m_TimeCountMesh.text);
             StageEditDataManager.SetEditWorldRecord(m_TimeCountMesh.text);
@@ -426,7 +426,7 @@ public partial class Scene_Challenge : StateBaseClass
             SingletonCustom<Challenge_StageManager>.Instance.SetGameFailed(true);
 
             if (SingletonCustom<SceneManager>.Instance.GetFadeFlg()) return;
-            SingletonCustom<AudioManager>.Instance.SePlay(global::AudioManager.SE_INDEX.BUTTON_COMMON);
+            SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
             // Resume restarts the stopwatch and the ball only when mGameEndFlg is not set.
             // StateGameEndWait then stops the stopwatch once it sees the failed state.
             Resume();
@@ -460,7 +460,7 @@ public partial class Scene_Challenge : StateBaseClass
                     
 					for (int i = 0; i < this.mPointDisplay.Length; i++)
 					{
-						this.mPointDisplay[i].SetNumber(GameSaveData.GetGamePoint().ToString(), -1f, -1f, NumberSpriteManager.FONT_TYPE.MAX);
+						this.mPointDisplay[i].SetNumber(GameSaveData.GetGamePoint().ToString());
 					}
 					break;
             }
@@ -628,7 +628,7 @@ public partial class Scene_Challenge : StateBaseClass
             GameSaveData.ReduceGamePoint(StageEditDataManager.RETRY_NEED_POINT);
             for (int i = 0; i < this.mPointDisplay.Length; i++)
             {
-                this.mPointDisplay[i].SetNumber(GameSaveData.GetGamePoint().ToString(), -1f, -1f, NumberSpriteManager.FONT_TYPE.MAX);
+                this.mPointDisplay[i].SetNumber(GameSaveData.GetGamePoint().ToString());
             }
 
             mRetryType = RETRY_TYPE.POINT;
@@ -642,7 +642,7 @@ public partial class Scene_Challenge : StateBaseClass
         else
         {
             SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog(TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.POINT_SHORTAGE)
-                                    , (GameObject)null, string.Empty, -1, 0f, !Define.IsEnglishLanguage() ? 600 : 625);
+                                    , null, string.Empty, -1, 0f, !Define.IsEnglishLanguage() ? 600 : 625);
         }
     }
 
@@ -689,7 +689,7 @@ public partial class Scene_Challenge : StateBaseClass
                                             , new GameObject[] { gameObject, gameObject }, new string[] { "OpenUploadDialog", "CancelUpload" }, new string[] { "yes", "no" }, -1, 0f, 650);
         SingletonCustom<Tk2dDialogManager>.Instance.ShowBackFade();
         Debug.Log("アップロードしますか？");
-        SingletonCustom<AudioManager>.Instance.SePlay(global::AudioManager.SE_INDEX.BUTTON_COMMON);
+        SingletonCustom<AudioManager>.Instance.SePlay(AudioManager.SE_INDEX.BUTTON_COMMON);
     }
 
     /// <summary>アップロードダイアログを開く</summary>
@@ -750,7 +750,7 @@ public partial class Scene_Challenge : StateBaseClass
         {
             Debug.Log("通信に失敗しました");
             SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog(TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.CONNECTION_TIME_OUT)
-                                                            , (GameObject)null, string.Empty, -1, AdManager.IsAvailablAdFlg ? -250f : 0f);
+                                                            , null, string.Empty, -1, AdManager.IsAvailablAdFlg ? -250f : 0f);
             SingletonCustom<Tk2dDialogManager>.Instance.ShowBackFade();
             return;
         }
@@ -815,7 +815,7 @@ public partial class Scene_Challenge : StateBaseClass
 
         // The log message inside this branch does not match the branch: this path runs only when
         // the permission result is DONE.
-        if (SingletonCustom<PermissionsCheck>.Instance.IsPermit() == global::PermissionsCheck.PERMIT_RESULT.DONE)
+        if (SingletonCustom<PermissionsCheck>.Instance.IsPermit() == PermissionsCheck.PERMIT_RESULT.DONE)
         {
             Debug.Log("許可されていない場合、処理をしない");
 

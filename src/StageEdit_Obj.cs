@@ -1162,7 +1162,7 @@ public class StageEdit_Obj : MonoBehaviour {
             {
                 if (mSpriteList[i].GetTextureName() != mSpriteListDefName[i])
                 {
-                    mSpriteList[i].spriteId = (int)mSpriteList[i].GetSpriteIdByName(mSpriteListDefName[i]);
+                    mSpriteList[i].spriteId = mSpriteList[i].GetSpriteIdByName(mSpriteListDefName[i]);
                 }
             }
 
@@ -1195,7 +1195,7 @@ public class StageEdit_Obj : MonoBehaviour {
             {
                 // Switches a white sprite to the sprite named after its own texture with "_white"
                 // appended.
-                _sprite.spriteId = (int)_sprite.GetSpriteIdByName(_sprite.GetTextureName() + "_white");
+                _sprite.spriteId = _sprite.GetSpriteIdByName(_sprite.GetTextureName() + "_white");
                 return true;
             }
         }

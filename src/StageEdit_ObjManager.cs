@@ -39,7 +39,7 @@ public class StageEdit_ObjManager : MonoBehaviour
 		// be at least as long as the button list.
 		for(int i = 0; i < mObjButton.Length; i++) {
 			// オブジェクトを生成
-			mObjTemp = (StageEdit_Obj)Instantiate(
+			mObjTemp = Instantiate(
 				mStage.GetStageObjPref()[i],
 				mObjButton[i].transform.position + new Vector3(0.0f, 0.0f, 10.0f),
 				Quaternion.identity

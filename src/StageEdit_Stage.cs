@@ -468,7 +468,7 @@ public class StageEdit_Stage : MonoBehaviour
             mGridData.vertiaclNo = _v;
 
             // オブジェクト生成
-            mStageObjTemp = Instantiate(mStageObjPref.GetEditStageObjList()[_no], GetGridPos(mGridData), Quaternion.identity) as StageEdit_Obj;
+            mStageObjTemp = Instantiate(mStageObjPref.GetEditStageObjList()[_no], GetGridPos(mGridData), Quaternion.identity);
             mStageObjTemp.Init(_no, _colorNo, _stageVersion);
             // アンカーとの紐づけ
             mStageObjTemp.transform.parent = mObjectAnchor.transform;
@@ -503,7 +503,7 @@ public class StageEdit_Stage : MonoBehaviour
     public void ObjCreate(int _no, Vector3 _pos)
     {
         // オブジェクト生成
-        mStageObjTemp = Instantiate(mStageObjPref.GetEditStageObjList()[_no], _pos, Quaternion.identity) as StageEdit_Obj;
+        mStageObjTemp = Instantiate(mStageObjPref.GetEditStageObjList()[_no], _pos, Quaternion.identity);
         // New objects always start with stage version 1 and the current background colour.
         mStageObjTemp.Init(_no, mBackColorNo, 1);
 
@@ -532,7 +532,7 @@ public class StageEdit_Stage : MonoBehaviour
             CalcManager.mCalcVector3.z = mObjectAnchor.transform.position.z;
 
             // オブジェクト生成
-            mStageObjTemp = Instantiate(mStageObjPref.GetEditStageObjList()[mSelectButtonNo], CalcManager.mCalcVector3, Quaternion.identity) as StageEdit_Obj;
+            mStageObjTemp = Instantiate(mStageObjPref.GetEditStageObjList()[mSelectButtonNo], CalcManager.mCalcVector3, Quaternion.identity);
             mStageObjTemp.Init(mSelectButtonNo, mBackColorNo, 1);
             // アンカーとの紐づけ
             mStageObjTemp.transform.parent = mObjectAnchor.transform;
@@ -1289,9 +1289,7 @@ public class StageEdit_Stage : MonoBehaviour
         {
             return true;
         }
-        {
-            return false;
-        }
+        return false;
     }
 
     //============================================
