@@ -25,7 +25,7 @@ public static class RankingScene
 
 		// 画像データ
 		var data = new GameObject("ImageData");
-		var flags = new Sprite[257];
+		var flags = new Sprite[StageEditDataManager.NATIONAL_FLAG_NUM];
 		for(int i = 0; i < flags.Length; ++i)
 			flags[i] = Sprite.Create("flag_" + i);
 		var flagData = data.AddComponent<NationalFlagData>();

@@ -201,10 +201,9 @@ public partial class Scene_Challenge : StateBaseClass
                     if (StageEditDataManager.GetEditModeType() != StageEditDataManager.EDHIT_MODE.TEST
                      && StageEditDataManager.GetEditModeType() != StageEditDataManager.EDHIT_MODE.CHALLENGE)
                     {
-                        // gsChallengeRetry values below 2 add to the stage play count, and the
-                        // value 0 (the first attempt) also adds to the global count. What 1 and 2
-                        // stand for comes from Challenge_Data.RETRY_TYPE.
-                        if (gsChallengeRetry < 2)
+                        // A first play or a retry after a clear adds to the stage play count; only
+                        // a first play also adds to the global count.
+                        if (gsChallengeRetry < (int)Challenge_Data.RETRY_TYPE.GAME_OVER)
                         {
                             StageEditDataManager.AddPlayCount(1);
                             Debug.Log("カウント加算");
@@ -212,7 +211,7 @@ public partial class Scene_Challenge : StateBaseClass
 
                         // MYLIST plays are kept out of the global play count even on a first
                         // attempt.
-                        if (gsChallengeRetry == 0
+                        if (gsChallengeRetry == (int)Challenge_Data.RETRY_TYPE.INIT
                         && StageEditDataManager.GetEditModeType() != StageEditDataManager.EDHIT_MODE.MYLIST)
                         {
                             Challenge_Data.AddPlayCount(1);

@@ -709,7 +709,7 @@ public class Scene_EditMode : MonoBehaviour
 	{
 		//自分のバージョンが古かったら
 		//最低限j動作しないとだめだったらアプリアップデートを促す
-		if(1 < NiftyNetwork.Instance.returnServer.android)
+		if(Define.APP_VERSION_NO_ANDROID < NiftyNetwork.Instance.returnServer.android)
 		{
 			RequestAppUpdate();
 			return false;
