@@ -123,12 +123,12 @@ public class Ranking_ItemManager : UnityEngine.EventSystems.UIBehaviour, IInfini
 	void CancelConnect()
 	{
 		Debug.Log( "再送信しない" );
-		// This asks whether to go back and calls ReturnTitle on this object by name.
-		SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog( TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.RETURN_SELECT), gameObject, "ReturnTitle" );
+		// This asks whether to go back and calls ReturnEditMode on this object by name.
+		SingletonCustom<Tk2dDialogManager>.Instance.OpenDialog( TextData.GetDialogText(TextData.DIALOG_TEXT_TYPE.RETURN_SELECT), gameObject, "ReturnEditMode" );
 	}
 
 	// エディットモードへ戻る
-	void ReturnTitle()
+	void ReturnEditMode()
 	{
 		SingletonCustom<SceneManager>.Instance.NextScene(SceneManager.SCENE_TYPE.EDIT_MODE, LoadingManager.FADE_TYPE.OUT);
 	}
@@ -157,13 +157,13 @@ public class Ranking_ItemManager : UnityEngine.EventSystems.UIBehaviour, IInfini
 	/// The shown rank is index+1. The row whose index equals mMyRankNum-1 gets the band, using
 	/// sprite 1 in English and 0 otherwise.
 	/// </summary>
-	public void OnUpdateItem(int rankCount, GameObject obj)
+	public void OnUpdateItem(int index, GameObject obj)
 	{
 		if(!mInitFlg)
 			return;
 
 		// 配置するランキング順位以上のデータがない場合は非表示にする
-		if(rankCount < 0 || rankCount >= mNameList.Count) {
+		if(index < 0 || index >= mNameList.Count) {
 			// Reused rows before the first entry or past the data are hidden.
 			obj.SetActive(false);
 			return;
@@ -172,13 +172,13 @@ public class Ranking_ItemManager : UnityEngine.EventSystems.UIBehaviour, IInfini
 		// 情報を与える
 		obj.GetComponent<Ranking_Item>().SetData
 		(
-			rankCount + 1,													// 順位
-			mNameList[rankCount],											// 名前
-			mTimeList[rankCount],											// クリア時間
-			mBallSpriteData.GetBallSprite(mBallNameList[rankCount]),		// ボール画像
-			mNationalFlagData.GetNationalFlag(mNationalFlagList[rankCount]),// 国画像
+			index + 1,													// 順位
+			mNameList[index],											// 名前
+			mTimeList[index],											// クリア時間
+			mBallSpriteData.GetBallSprite(mBallNameList[index]),		// ボール画像
+			mNationalFlagData.GetNationalFlag(mNationalFlagList[index]),// 国画像
 			// 自分の順位の場合に表示する帯部分
-			( mMyRankNum - 1 == rankCount ) ? mMyRankBandTex[Define.IsEnglishLanguage() ? 1 : 0] : null
+			( mMyRankNum - 1 == index ) ? mMyRankBandTex[Define.IsEnglishLanguage() ? 1 : 0] : null
 		);
 
 		// ゲームオブジェクトをアクティブにする

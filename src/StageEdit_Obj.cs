@@ -128,7 +128,7 @@ public class StageEdit_Obj : MonoBehaviour {
     private float DELAY_TIME = 0.25f;
 
     private Color AnotherColor = new Color( 0.612f, 0.612f, 0.612f, 1.0f );
-    private Vector3[] mGridUseData = new Vector3[5];
+    private Vector3[] mGizmoPoints = new Vector3[5];
 
     private void Awake()
     {
@@ -140,12 +140,12 @@ public class StageEdit_Obj : MonoBehaviour {
      *    @param _no オブジェクトタイプ
      *    @param _colorNo カラー番号
      */
-    public void Init( int _no,int _colorNo, int _stageNo )
+    public void Init( int _no,int _colorNo, int _stageVersion )
     {
         // オブジェクトタイプの記憶
         mObjType = (OBJ_TYPE)_no;
 
-        mStageVersion = _stageNo; 
+        mStageVersion = _stageVersion; 
 
         InitSize();
         InitGridPosOffset();
@@ -349,16 +349,16 @@ public class StageEdit_Obj : MonoBehaviour {
 
         // Gizmo points are stored in this order: the centre, then top-left, top-right,
         // bottom-right and bottom-left.
-        mGridUseData[0].x = transform.position.x;
-        mGridUseData[0].y = transform.position.y;
-        mGridUseData[1].x = mVertexPos.left;
-        mGridUseData[1].y = mVertexPos.top;
-        mGridUseData[2].x = mVertexPos.right;
-        mGridUseData[2].y = mVertexPos.top;
-        mGridUseData[3].x = mVertexPos.right;
-        mGridUseData[3].y = mVertexPos.bottom;
-        mGridUseData[4].x = mVertexPos.left;
-        mGridUseData[4].y = mVertexPos.bottom;
+        mGizmoPoints[0].x = transform.position.x;
+        mGizmoPoints[0].y = transform.position.y;
+        mGizmoPoints[1].x = mVertexPos.left;
+        mGizmoPoints[1].y = mVertexPos.top;
+        mGizmoPoints[2].x = mVertexPos.right;
+        mGizmoPoints[2].y = mVertexPos.top;
+        mGizmoPoints[3].x = mVertexPos.right;
+        mGizmoPoints[3].y = mVertexPos.bottom;
+        mGizmoPoints[4].x = mVertexPos.left;
+        mGizmoPoints[4].y = mVertexPos.bottom;
     }
 
     /**
@@ -1217,7 +1217,7 @@ public class StageEdit_Obj : MonoBehaviour {
                 _sprite.color = StageEditDataManager.BLOCK_COLOR[_no];
             }
         }
-        if (_sprite.spriteId == (int)LAYER_EDIT_MOVE_OBJECT)
+        if (_sprite.spriteId == 22)
         {
             Color color = _sprite.color;
             if ((color.r - AnotherColor.r) < 0.01f)
@@ -1269,13 +1269,13 @@ public class StageEdit_Obj : MonoBehaviour {
 
         // Draws the points stored by UpdateVertexPos. They stay at zero until UpdateVertexPos has
         // run.
-        if ( mGridUseData != null )
+        if ( mGizmoPoints != null )
         {
             Gizmos.color = Color.red;
 
-            for ( int i = 0;i < mGridUseData.Length;++i )
+            for ( int i = 0;i < mGizmoPoints.Length;++i )
             {
-                CalcManager.mCalcVector3 = mGridUseData[i];
+                CalcManager.mCalcVector3 = mGizmoPoints[i];
                 CalcManager.mCalcVector3.z = transform.position.z;
                 Gizmos.DrawWireCube(CalcManager.mCalcVector3, new Vector3(10, 10, 1));
             }
