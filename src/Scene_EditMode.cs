@@ -347,7 +347,7 @@ public class Scene_EditMode : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Checks the balance before deducting, so points never go below RETRY_NEED_POINT short. The
+	/// Checks the balance before deducting, so points never go below zero. The
 	/// on-screen number is refreshed right after the deduction.
 	/// </summary>
 	IEnumerator _PlayPointReduse()
@@ -461,13 +461,13 @@ public class Scene_EditMode : MonoBehaviour
 
 
 		// Copies the typed text into mStageID every frame. The caret is reset only when the text
-		// changed. The copy runs every frame regardless, since the closing brace ends the if
-		// before it.
+		// changed.
 		if(mStageID.text != mStageIDInput.text){
 
 			//IE固有挙動の回避
-			mInputField.caretPosition = 0;}
-			mStageID.text = mStageIDInput.text;
+			mInputField.caretPosition = 0;
+		}
+		mStageID.text = mStageIDInput.text;
 	}
 
 	#region FindStage
