@@ -1,4 +1,4 @@
-// Start commands for the community area: the server stand-in's settings (NiftyServer) and
+// Start commands for the community menu: the server stand-in's settings (NiftyServer) and
 // `sprites OBJECT`, which prints the sprites shown under an object (digits, hearts).
 using System;
 using System.Linq;

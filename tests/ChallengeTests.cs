@@ -72,7 +72,7 @@ public class ChallengeTests : IDisposable
 	static string UserId() { return PlayerPrefs.GetString("NIFTY_USER_ID", string.Empty); }
 
 	[Fact]
-	public void Job1_BuiltInStage_ClearSavesBestTime_RetrySkipsTouchWait_GiveUpFails_ReturnGoesToSelect()
+	public void BuiltInStage_ClearSavesBestTime_RetrySkipsTouchWait_GiveUpFails_ReturnGoesToSelect()
 	{
 		EnterBuiltIn(2);
 		Assert.Equal("−−:−−.−−", Show("BestTimeAnchor"));
@@ -95,7 +95,7 @@ public class ChallengeTests : IDisposable
 	}
 
 	[Fact]
-	public void Job2_TestPlay_ClearOffersUpload_SendsTheStage_NoGoesBackToTheEditor()
+	public void TestPlay_ClearOffersUpload_SendsTheStage_NoGoesBackToTheEditor()
 	{
 		Run("pref EDIT_STAGE_DATABACKUP0 string 3.0.0.0.0,6.9.1.0.0|2|1", "scene STAGE_EDIT", "frames 2",
 			"button Scene_StageEdit ClickTestPlay", "seconds 1");
@@ -113,7 +113,7 @@ public class ChallengeTests : IDisposable
 	}
 
 	[Fact]
-	public void Job3_CommunityStage_ShowsRecord_BestTimeUpdates_HeartIsSentOnReturn()
+	public void CommunityStage_ShowsRecord_BestTimeUpdates_HeartIsSentOnReturn()
 	{
 		Run("scene EDIT_MODE", "frames 5", "button Scene_EditHelp ClickNextPage", "button Scene_EditHelp ClickNextPage",
 			"button Scene_EditMode ClickSearch", "type StageIDInputField 10002", "frames 2",
@@ -134,7 +134,7 @@ public class ChallengeTests : IDisposable
 	}
 
 	[Fact]
-	public void Job4_TimedChallenge_NewBestSendsTheRank()
+	public void TimedChallenge_NewBestSendsTheRank()
 	{
 		EnterChallenge(1, 0);
 		Assert.StartsWith("残り", Show("StageAddInfo"));

@@ -53,7 +53,7 @@ public class EditModeTests : IDisposable
 
 	static int Hearts() { return GameObject.Find("HeartList").GetComponentsInChildren<tk2dBaseSprite>().Length; }
 
-	// 1. お知らせを読み、昨日 1〜100 位なら 1000 ポイントを一度だけ、ポイント表示、日が変わると吹き出し
+	// お知らせを読み、昨日 1〜100 位なら 1000 ポイントを一度だけ、ポイント表示、日が変わると吹き出し
 	[Fact]
 	public void Entering_PaysYesterdayRankOnce_ShowsPointsAndBalloon()
 	{
@@ -75,7 +75,7 @@ public class EditModeTests : IDisposable
 		Assert.NotNull(GameObject.Find("BattleBallon"));
 	}
 
-	// 2. ランダム・おすすめ・かんたん・むずかしい・新作でステージを見つけ、保存してプレイへ
+	// ランダム・おすすめ・かんたん・むずかしい・新作でステージを見つけ、保存してプレイへ
 	[Fact]
 	public void FindButtons_StoreTheStageAndOpenThePlayScene()
 	{
@@ -97,7 +97,7 @@ public class EditModeTests : IDisposable
 		}
 	}
 
-	// 3. マイリスト: 空なら NO_MYLIST、あれば最初のステージ
+	// マイリスト: 空なら NO_MYLIST、あれば最初のステージ
 	[Fact]
 	public void MyList_EmptyTellsSo_ElsePlaysTheFirstFavourite()
 	{
@@ -116,7 +116,7 @@ public class EditModeTests : IDisposable
 		Assert.Equal(2, NiftyNetwork.Instance.GetmyListNum());
 	}
 
-	// 4. ID で探す: 未入力、知らない ID、新しいバージョン、見つかる
+	// ID で探す: 未入力、知らない ID、新しいバージョン、見つかる
 	[Fact]
 	public void SearchById_TellsEmptyUnknownAndNewer_OpensAKnownStage()
 	{
@@ -137,7 +137,7 @@ public class EditModeTests : IDisposable
 		Assert.Equal("10.00", StageEditDataManager.GetEditClearPercent());
 	}
 
-	// 5. チャレンジ: 初回はヘルプ、次はハートを 1 つ使って今期のチャレンジステージへ
+	// チャレンジ: 初回はヘルプ、次はハートを 1 つ使って今期のチャレンジステージへ
 	[Fact]
 	public void Challenge_FirstShowsHelp_ThenTakesAHeartAndOpensTodaysStage()
 	{
@@ -160,7 +160,7 @@ public class EditModeTests : IDisposable
 		Assert.True(NiftyNetwork.Instance.GetTimeLeft() > TimeSpan.Zero);
 	}
 
-	// 5. ハートがない: 動画で全回復 (100 ポイント)
+	// ハートがない: 動画で全回復 (100 ポイント)
 	[Fact]
 	public void Challenge_NoHearts_VideoRestoresAllForAHundredPoints()
 	{
@@ -176,7 +176,7 @@ public class EditModeTests : IDisposable
 		Assert.Equal(5, StageEditDataManager.GetHeartNum());
 	}
 
-	// 5. ポイント払い: ちょうど 100 で足り、99 では足りない
+	// ポイント払い: ちょうど 100 で足り、99 では足りない
 	[Theory]
 	[InlineData(100, true)]
 	[InlineData(99, false)]
@@ -194,7 +194,7 @@ public class EditModeTests : IDisposable
 		Assert.Equal(_paid ? "Scene_Challenge" : "Scene_EditMode", EngineHost.CurrentScene);
 	}
 
-	// 5. お知らせ: 1 はメッセージの後チャレンジ、2 はメッセージだけ、古いアプリは更新を促す
+	// お知らせ: 1 はメッセージの後チャレンジ、2 はメッセージだけ、古いアプリは更新を促す
 	[Theory]
 	[InlineData("server notice 1 予告", "予告", "Scene_Challenge")]
 	[InlineData("server notice 2 メンテナンス中", "メンテナンス中", "Scene_EditMode")]
@@ -211,7 +211,7 @@ public class EditModeTests : IDisposable
 		Assert.Equal(_message == null, mOut.ToString().Contains("OpenURL"));
 	}
 
-	// 6. チャレンジマークはランキング、他のボタンはその先へ
+	// チャレンジマークはランキング、他のボタンはその先へ
 	[Theory]
 	[InlineData("ClickChallengeMark", "Scene_Ranking")]
 	[InlineData("ClickBallSelect", "Scene_BallRelease")]
@@ -236,7 +236,7 @@ public class EditModeTests : IDisposable
 		Assert.False(Scene_EditHelp.Instance.IsShow());
 	}
 
-	// 7. 通信失敗: もう一度聞く / タイトルへ戻るか聞く
+	// 通信失敗: もう一度聞く / タイトルへ戻るか聞く
 	[Fact]
 	public void FailedCall_RetriesOrOffersTheTitle()
 	{

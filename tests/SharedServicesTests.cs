@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// 共通サービス: 起動 (Scene_Loading -> Scene_Main -> Scene_Title)、シーン遷移、ダイアログ、テキスト、タッチ、計算、状態遷移
+// 共通サービス: 起動 (Scene_Loading -> Scene_Main -> Scene_Title)、シーン遷移、ダイアログ
 [Collection("Engine")]
 public class SharedServicesTests
 {
