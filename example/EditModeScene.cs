@@ -23,8 +23,7 @@ public static class EditModeScene
 
 		GameObject heartList = Program.Child(main, "HeartList");
 		heartList.transform.localPosition = new Vector3(-120, 520, 0);
-		GameObject particle = EngineHost.NewPrefab("HealParticle");
-		ParticleSystem particlePref = particle.AddComponent<ParticleSystem>();
+		ParticleSystem particlePref = EngineHost.NewPrefab("HealParticle").AddComponent<ParticleSystem>();
 		GameObject[] hearts = new GameObject[StageEditDataManager.CHALLENGE_HEART_MAX];
 		HeartHealEffect[] effects = new HeartHealEffect[hearts.Length];
 		for(int i = 0; i < hearts.Length; ++i) {
@@ -100,14 +99,14 @@ public static class EditModeScene
 
 	static HelpManager HelpPages(GameObject _help, string _name)
 	{
-		GameObject obj = Program.Child(_help, _name);
+		GameObject helpSet = Program.Child(_help, _name);
 		GameObject[] pages = new GameObject[2];
 		for(int i = 0; i < pages.Length; ++i) {
-			pages[i] = Program.Child(obj, _name + "Page" + i);
+			pages[i] = Program.Child(helpSet, _name + "Page" + i);
 			Program.Child(pages[i], "Text").AddComponent<TextMesh>().text = _name + " " + (i + 1) + "/" + pages.Length;
 			pages[i].SetActive(false);
 		}
-		HelpManager manager = obj.AddComponent<HelpManager>();
+		HelpManager manager = helpSet.AddComponent<HelpManager>();
 		manager.mHelpList = pages;
 		return manager;
 	}

@@ -68,9 +68,7 @@ public static class ListScenes
 	{
 		var effect = new GameObject("HeartHealEffect").AddComponent<HeartHealEffect>();
 		effect.gameObject.SetActive(false);
-		GameObject particle = EngineHost.NewPrefab("HealParticle");
-		particle.AddComponent<ParticleSystem>();
-		Program.Set(effect, "mHealEffectPref", particle.GetComponent<ParticleSystem>());
+		Program.Set(effect, "mHealEffectPref", EngineHost.NewPrefab("HealParticle").AddComponent<ParticleSystem>());
 		Program.Set(effect, "mHealEffectAnchor", Program.Child(effect.gameObject, "Anchor").transform);
 		Program.Set(effect, "mWaveEffect", Program.Child(effect.gameObject, "Wave").AddComponent<ParticleSystem>());
 		Program.Set(effect, "mMoveLength", 100.0f);

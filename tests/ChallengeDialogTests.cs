@@ -16,7 +16,6 @@ public class ChallengeDialogTests : IDisposable
 		RuntimePermissionHelper.Mode = RuntimePermissionHelper.MODE.GRANT;
 		RuntimePermissionHelper.Requested.Clear();
 		ShareSheet.LastText = null;
-		NiftyServer.Reset();
 		EngineHost.Out = mOut;
 		Program.Boot();
 	}

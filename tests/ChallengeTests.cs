@@ -17,7 +17,6 @@ public class ChallengeTests : IDisposable
 	public ChallengeTests()
 	{
 		EngineHost.Reset();
-		NiftyServer.Reset();
 		Scene_Challenge.RetryFlg = false;
 		StateBaseClass.SetPauseFlg(StateBaseClass.PAUSE_LEVEL.NONE);
 		EngineHost.Out = mOut;
@@ -303,7 +302,7 @@ public class ChallengeTests : IDisposable
 		foreach(StageEditDataManager.EditStageObjData obj in StageEditDataManager.ConvertEditStageData(data).objData) {
 			if(obj.objNo > (int)StageEdit_Obj.OBJ_TYPE.SWITCH) continue;
 			GameObject go = Program.Find(obj.objNo == 0 ? "BALL" : "SWITCH");
-			Assert.Equal(new Vector3(68 + 56 * obj.h, 852 - 56 * obj.v, 0), go.transform.position);
+			Assert.Equal(new Vector3(ChallengeScene.GRID_LEFT + 56 * obj.h, ChallengeScene.GRID_TOP - 56 * obj.v, 0), go.transform.position);
 		}
 	}
 }

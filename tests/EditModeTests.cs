@@ -16,7 +16,6 @@ public class EditModeTests : IDisposable
 	{
 		EngineHost.Reset();
 		EngineHost.Out = mOut;
-		NiftyServer.Reset();
 		Program.Boot();
 	}
 

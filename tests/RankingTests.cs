@@ -15,7 +15,6 @@ public class RankingTests
 	{
 		EngineHost.Reset();
 		EngineHost.Out = mOut;
-		NiftyServer.Reset();
 		Program.Boot();
 	}
 
@@ -101,7 +100,6 @@ public class RankingTests
 	public void HealEffectDrawsInOrSpreadsOutWithTheWave()
 	{
 		Run("scene HeartHealEffect", "frames 1", "heal HeartHealEffect true");
-		var effect = GameObject.Find("HeartHealEffect").GetComponent<HeartHealEffect>();
 		Transform first = GameObject.Find("HeartHealEffect/Anchor").transform.GetChild(0);
 		AssertNear(new Vector3(0, 100, 0), first.localPosition);
 		Run("seconds 0.5");

@@ -102,11 +102,11 @@ public class StageEditTests : IDisposable
 		Tap(2, 3);
 		Run("down " + Cell(2, 3), "move " + Cell(3, 4), "move " + Cell(4, 6), "up " + Cell(4, 6), "frames 10");
 		Assert.Equal("4.6.2.0.0,5.7.1.0.0|0|1", Data());
-		Assert.Equal(new Vector3(70 + 56 * 4, 900 - 56 * 6, 0), Objs()[0].transform.position);
+		Assert.Equal(new Vector3(StageEditScene.GRID_X + 56 * 4, StageEditScene.GRID_Y - 56 * 6, 0), Objs()[0].transform.position);
 
 		Run("down " + Cell(4, 6), "move " + Cell(5, 7), "up " + Cell(5, 7), "frames 10");
 		Assert.Equal("4.6.2.0.0,5.7.1.0.0|0|1", Data());
-		Assert.Equal(new Vector3(70 + 56 * 4, 900 - 56 * 6, 0), Objs()[0].transform.position);
+		Assert.Equal(new Vector3(StageEditScene.GRID_X + 56 * 4, StageEditScene.GRID_Y - 56 * 6, 0), Objs()[0].transform.position);
 		Assert.True(Stage().IsStageEditFlg());
 	}
 

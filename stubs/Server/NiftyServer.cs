@@ -74,19 +74,19 @@ public static class NiftyServer
 		mPeriod = 0;
 		foreach(string line in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Server", "NiftyServerData.txt")))
 		{
-			string[] f = line.Split('\t');
-			switch(f[0])
+			string[] fields = line.Split('\t');
+			switch(fields[0])
 			{
 			case "stage":
-				mStages.Add(new Stage{ no = mStages.Count, id = f[1], name = f[2], playNum = int.Parse(f[3]), clearNum = int.Parse(f[4]),
-					bestTime = f[5], heart = int.Parse(f[6]), data = f[7], version = Version(f[7]) });
+				mStages.Add(new Stage{ no = mStages.Count, id = fields[1], name = fields[2], playNum = int.Parse(fields[3]), clearNum = int.Parse(fields[4]),
+					bestTime = fields[5], heart = int.Parse(fields[6]), data = fields[7], version = Version(fields[7]) });
 				break;
 			case "challenge":
-				mChallengeIds.AddRange(f[1].Split(','));
+				mChallengeIds.AddRange(fields[1].Split(','));
 				break;
 			case "now":
 			case "last":
-				(f[0] == "now" ? mNowRank : mLastRank).Add(new RankRow{ userId = f[1], userName = f[2], country = int.Parse(f[3]), record = f[4], ball = f[5] });
+				(fields[0] == "now" ? mNowRank : mLastRank).Add(new RankRow{ userId = fields[1], userName = fields[2], country = int.Parse(fields[3]), record = fields[4], ball = fields[5] });
 				break;
 			}
 		}
@@ -183,8 +183,7 @@ public static class NiftyServer
 	// リトライ : 期間が変わっていたら true
 	public static bool RetryTime(string _userId)
 	{
-		UserData user = Receive(_userId);
-		return user.challengePeriod != mPeriod;
+		return Receive(_userId).challengePeriod != mPeriod;
 	}
 
 	// 記録の登録 : 期間が変わっていたら登録せず true
@@ -202,9 +201,9 @@ public static class NiftyServer
 	{
 		Receive(_userId);
 		List<RankRow> rows = Sorted(_today ? mNowRank : mLastRank);
-		int my = rows.FindIndex(r => r.userId == _userId);
-		return new Ranking{ rows = rows.Take(MaxRanking).Select(r => r.Copy()).ToArray(), myRank = my < 0 ? -1 : my + 1,
-			myRow = my < 0 ? null : rows[my].Copy() };
+		int myIndex = rows.FindIndex(r => r.userId == _userId);
+		return new Ranking{ rows = rows.Take(MaxRanking).Select(r => r.Copy()).ToArray(), myRank = myIndex < 0 ? -1 : myIndex + 1,
+			myRow = myIndex < 0 ? null : rows[myIndex].Copy() };
 	}
 
 	// プレイ結果 : プレイ数・クリア数・ベストタイム・お気に入り

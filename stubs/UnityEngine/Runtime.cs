@@ -53,15 +53,15 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		struct Event { public TouchPhase phase; public Vector2 pos; }
-		static Queue<Event> sEvents = new Queue<Event>();
+		struct TouchEvent { public TouchPhase phase; public Vector2 pos; }
+		static Queue<TouchEvent> sEvents = new Queue<TouchEvent>();
 		static Queue<KeyCode> sKeys = new Queue<KeyCode>();
 		static bool sHeld, sDown, sUp, sActive;
 		static Vector2 sPos;
 		static TouchPhase sPhase;
 		static KeyCode sKey = KeyCode.None;
 
-		internal static void Queue(TouchPhase phase, float x, float y) { sEvents.Enqueue(new Event { phase = phase, pos = new Vector2(x, y) }); }
+		internal static void Queue(TouchPhase phase, float x, float y) { sEvents.Enqueue(new TouchEvent { phase = phase, pos = new Vector2(x, y) }); }
 		internal static void QueueKey(KeyCode key) { sKeys.Enqueue(key); }
 		internal static void Reset()
 		{
@@ -75,7 +75,7 @@ namespace UnityEngine
 			sKey = sKeys.Count > 0 ? sKeys.Dequeue() : KeyCode.None;
 			if (sEvents.Count > 0)
 			{
-				Event e = sEvents.Dequeue();
+				TouchEvent e = sEvents.Dequeue();
 				sPos = e.pos;
 				sPhase = e.phase;
 				sDown = e.phase == TouchPhase.Began;
